@@ -1,0 +1,574 @@
+using log4net;
+using MySql.Data.MySqlClient;
+using System;
+using System.Configuration;
+using System.Data;
+
+namespace VELVIRIO
+{
+    /// <summary>
+    /// Each public method opens its own connection from app settings, runs one stored procedure
+    /// named by the caller and closes it, returning true only when the call completed without a
+    /// MySqlException.
+    /// </summary>
+    public class ClsConexionMysql_FacturadorWeb
+    {
+        private static readonly ILog _log = LogManager.GetLogger(typeof(ClsConexionMysql_FacturadorWeb));
+
+        /// <summary>
+        /// Runs a parameterless stored procedure and loads its first result set into oDT. oDT is
+        /// replaced with a new empty table before any work, so on failure the caller gets an empty
+        /// table, never its old one.
+        /// </summary>
+        public bool EjecutarConsultaSP_EMISOR(ref DataTable oDT, string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            mysqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlConnection connection = new MySqlConnection();
+            oDT = new DataTable();
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                string cmdText = pNombreSP;
+                // Open either succeeds or throws, so this check only guards a closed state
+                // reported after a successful Open; in that case the method returns false with the
+                // connection left as is.
+                if (connection.State == ConnectionState.Closed)
+                    return flag;
+                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                mysqlCommand.Connection = connection;
+                mySqlDataReader = mysqlCommand.ExecuteReader();
+                // Load reads the reader to the end, so the connection can be closed right after
+                // without losing rows.
+                oDT.Load((IDataReader)mySqlDataReader);
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Records a tax authority response for one document through the named stored procedure.
+        /// Sends 14 input parameters, matched by name, so the procedure must declare these exact
+        /// names. oDT is cleared but never filled.
+        /// </summary>
+        public bool Ejecutar_SP_Actualizar_Resp_Sunat(ref DataTable oDT, string tipoCpe
+            , string fecha_envio_sunat
+            , string ticket_recep
+            , string fecha_recp
+            , string fecha_gene_doc_sunat
+            , string cod_resp_envio
+            , string cod_est_sunat
+            , string cod_est_doc
+            , string flag_correo
+            , string flag_num_intentos
+            , string fecha_recp_doc2
+            , string codCli
+            , string txt_resp
+            , string numcpe_inter
+            , string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            // Longer timeout than the other calls in this class: 500 seconds here against 100 or
+            // 200 elsewhere.
+            mysqlCommand.CommandTimeout = 500;
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            string str = pNombreSP;
+            MySqlConnection connection = new MySqlConnection();
+            oDT = new DataTable();
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                if (connection.State == ConnectionState.Closed)
+                    return flag;
+
+                MySqlParameter[] array = new MySqlParameter[14];
+
+                // The date parameters receive the caller's strings unchanged; conversion to
+                // DateTime is left to the provider and server, so the string format must be one
+                // they accept.
+                array[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
+                array[0].Direction = ParameterDirection.Input;
+                array[0].Value = (object)fecha_envio_sunat;
+
+                array[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
+                array[1].Direction = ParameterDirection.Input;
+                array[1].Value = (object)ticket_recep;
+
+                array[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
+                array[2].Direction = ParameterDirection.Input;
+                array[2].Value = (object)fecha_recp;
+
+                array[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
+                array[3].Direction = ParameterDirection.Input;
+                array[3].Value = (object)fecha_gene_doc_sunat;
+
+                array[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
+                array[4].Direction = ParameterDirection.Input;
+                array[4].Value = (object)cod_resp_envio;
+
+                array[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
+                array[5].Direction = ParameterDirection.Input;
+                array[5].Value = (object)cod_est_sunat;
+                array[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
+                array[6].Direction = ParameterDirection.Input;
+                array[6].Value = (object)cod_est_doc;
+                array[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
+                array[7].Direction = ParameterDirection.Input;
+                array[7].Value = (object)flag_num_intentos;
+                array[8] = new MySqlParameter("pFLAG_CORREO", MySqlDbType.VarChar, 1);
+                array[8].Direction = ParameterDirection.Input;
+                array[8].Value = (object)flag_correo;
+                array[9] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
+                array[9].Direction = ParameterDirection.Input;
+                array[9].Value = (object)fecha_recp_doc2;
+                // Declared size 2 for the response text; the size passed here is the limit the
+                // provider may apply to the value.
+                array[10] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
+                array[10].Direction = ParameterDirection.Input;
+                array[10].Value = (object)txt_resp;
+                // Unlike the Retencion variant, a non-numeric document number, client code or
+                // document type does not fail the call: each falls back to 0 or an empty string.
+                // Because the parameter is created before int.Parse, the fallback assignment
+                // always finds it set.
+                try
+                {
+                    // Parsed as int but declared Int16; values above 32767 depend on the provider
+                    // and server to accept them.
+                    array[11] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
+                    array[11].Direction = ParameterDirection.Input;
+                    array[11].Value = (object)int.Parse(numcpe_inter);
+                }
+                catch (Exception ex)
+                {
+                    array[11].Value = (object)0;
+                }
+                try
+                {
+                    array[12] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
+                    array[12].Direction = ParameterDirection.Input;
+                    array[12].Value = (object)int.Parse(codCli);
+                }
+                catch (Exception ex)
+                {
+                    array[12].Value = (object)0;
+                }
+                try
+                {
+                    // The document type is parsed as an int and sent in a VarChar parameter, so
+                    // leading zeros are dropped: "01" is sent as 1. If parsing fails the value is
+                    // an empty string.
+                    array[13] = new MySqlParameter("pCOD_TIP_CPE", MySqlDbType.VarChar);
+                    array[13].Direction = ParameterDirection.Input;
+                    array[13].Value = (object)int.Parse(tipoCpe);
+                }
+                catch (Exception ex)
+                {
+                    array[13].Value = (object)"";
+                }
+
+                mysqlCommand.Connection = connection;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                mysqlCommand.CommandText = str;
+                mysqlCommand.Parameters.AddRange(array);
+                mysqlCommand.ExecuteNonQuery();
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                // The exception text is computed but neither logged nor returned; the caller sees
+                // only false.
+                ex.ToString();
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Same update as Ejecutar_SP_Actualizar_Resp_Sunat but with 12 parameters: there is no
+        /// mail flag and no document type. Here int.Parse runs without a fallback, so a non-numeric
+        /// document number or client code throws FormatException past the MySqlException handler
+        /// instead of returning false.
+        /// </summary>
+        public bool Ejecutar_SP_Actualizar_Resp_Sunat_Retencion(ref DataTable oDT, string tipoCpe
+           , string fecha_envio_sunat
+           , string ticket_recep
+           , string fecha_recp
+           , string fecha_gene_doc_sunat
+           , string cod_resp_envio
+           , string cod_est_sunat
+           , string cod_est_doc
+           , string flag_correo
+           , string flag_num_intentos
+           , string fecha_recp_doc2
+           , string codCli
+           , string txt_resp
+           , string numcpe_inter
+           , string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            mysqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            string str = pNombreSP;
+            MySqlConnection connection = new MySqlConnection();
+            oDT = new DataTable();
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                if (connection.State == ConnectionState.Closed)
+                    return flag;
+                MySqlParameter[] array = new MySqlParameter[12];
+
+                array[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
+                array[0].Direction = ParameterDirection.Input;
+                array[0].Value = (object)fecha_envio_sunat;
+                array[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
+                array[1].Direction = ParameterDirection.Input;
+                array[1].Value = (object)ticket_recep;
+                array[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
+                array[2].Direction = ParameterDirection.Input;
+                array[2].Value = (object)fecha_recp;
+                array[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
+                array[3].Direction = ParameterDirection.Input;
+                array[3].Value = (object)fecha_gene_doc_sunat;
+                array[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
+                array[4].Direction = ParameterDirection.Input;
+                array[4].Value = (object)cod_resp_envio;
+                array[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
+                array[5].Direction = ParameterDirection.Input;
+                array[5].Value = (object)cod_est_sunat;
+                array[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
+                array[6].Direction = ParameterDirection.Input;
+                array[6].Value = (object)cod_est_doc;
+                array[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
+                array[7].Direction = ParameterDirection.Input;
+                array[7].Value = (object)flag_num_intentos;
+                array[8] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
+                array[8].Direction = ParameterDirection.Input;
+                array[8].Value = (object)fecha_recp_doc2;
+                array[9] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
+                array[9].Direction = ParameterDirection.Input;
+                array[9].Value = (object)txt_resp;
+                array[10] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
+                array[10].Direction = ParameterDirection.Input;
+                array[10].Value = (object)int.Parse(numcpe_inter);
+                array[11] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
+                array[11].Direction = ParameterDirection.Input;
+                array[11].Value = (object)int.Parse(codCli);
+                mysqlCommand.Connection = connection;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                mysqlCommand.CommandText = str;
+                mysqlCommand.Parameters.AddRange(array);
+                mysqlCommand.ExecuteNonQuery();
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Loads headers for one issuing client. pcodCli must parse as an int; otherwise
+        /// FormatException reaches the caller because only MySqlException is caught.
+        /// </summary>
+        public bool EjecutarConsulta_SP_CARGAR_CABECERA(string pcodCli, ref DataTable oDT, string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            mysqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlConnection connection = new MySqlConnection();
+            oDT = new DataTable();
+
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                string cmdText = pNombreSP;
+                if (connection.State == ConnectionState.Closed)
+                    return flag;
+                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                MySqlParameter sqlParameter = new MySqlParameter("pcodCliente", MySqlDbType.Int16, 11);
+                sqlParameter.Direction = ParameterDirection.Input;
+                sqlParameter.Value = (object)int.Parse(pcodCli);
+                mysqlCommand.Parameters.Add(sqlParameter);
+                mysqlCommand.Connection = connection;
+                mySqlDataReader = mysqlCommand.ExecuteReader();
+                oDT.Load((IDataReader)mySqlDataReader);
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Loads detail rows for one document. The document number is sent as Int32 after parsing,
+        /// while the client code is sent as text with declared size 2, unlike the numeric client
+        /// code in the update methods.
+        /// </summary>
+        public bool EjecutarConsulta_SP_CARGAR_DET_CABECERA(string pNUM_CPE, string pCOD_CLIENTE_EMIS, ref DataTable oDT, string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            mysqlCommand.CommandTimeout = 200;
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlConnection connection = new MySqlConnection();
+            oDT = new DataTable();
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                string cmdText = pNombreSP;
+                if (connection.State == ConnectionState.Closed)
+                    return flag;
+                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                MySqlParameter sqlParameter1 = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
+                MySqlParameter sqlParameter2 = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar, 2);
+                sqlParameter1.Direction = ParameterDirection.Input;
+                sqlParameter1.Value = (object)int.Parse(pNUM_CPE);
+                mysqlCommand.Parameters.Add(sqlParameter1);
+                sqlParameter2.Direction = ParameterDirection.Input;
+                sqlParameter2.Value = (object)pCOD_CLIENTE_EMIS;
+                mysqlCommand.Parameters.Add(sqlParameter2);
+                mysqlCommand.Connection = connection;
+                mySqlDataReader = mysqlCommand.ExecuteReader();
+                oDT.Load((IDataReader)mySqlDataReader);
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Loads general data for one document number; pNUM_CPE must parse as an int or
+        /// FormatException reaches the caller.
+        /// </summary>
+        public bool EjecutarConsulta_SP_CargarDatosGen(string pNUM_CPE, ref DataTable oDT, string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            mysqlCommand.CommandTimeout = 200;
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlConnection connection = new MySqlConnection();
+            oDT = new DataTable();
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                string cmdText = pNombreSP;
+                if (connection.State == ConnectionState.Closed)
+                    return flag;
+                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
+                sqlParameter.Direction = ParameterDirection.Input;
+                sqlParameter.Value = (object)int.Parse(pNUM_CPE);
+                mysqlCommand.Parameters.Add(sqlParameter);
+                mysqlCommand.Connection = connection;
+                mySqlDataReader = mysqlCommand.ExecuteReader();
+                oDT.Load((IDataReader)mySqlDataReader);
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Marks a document as loaded. This and the next method are the only ones that log the
+        /// MySqlException before returning false.
+        /// </summary>
+        public bool EjecutarComando_Actualizar_Flag_Carga_Facturador(int pNumCpe, string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            mysqlCommand.CommandTimeout = 200;
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlConnection connection = new MySqlConnection();
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                string cmdText = pNombreSP;
+                if (connection.State == ConnectionState.Closed)
+                    return flag;
+                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
+                sqlParameter.Direction = ParameterDirection.Input;
+                sqlParameter.Value = (object)pNumCpe;
+                mysqlCommand.Parameters.Add(sqlParameter);
+                mysqlCommand.Connection = connection;
+                mysqlCommand.ExecuteNonQuery();
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                _log.Error((object)ex);
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Reads the "ConexionMysql" setting instead of "ConexionMysqlFacturador", so it can point
+        /// at a different database. It also leaves the default command timeout and has no
+        /// closed-state check. The int is sent in a VarChar parameter.
+        /// </summary>
+        public bool EjecutarComando_Actualizar_Flag_Carga_Facturador_GuiaRemision(int pNumCpe, string pNombreSP)
+        {
+            bool flag = false;
+            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            MySqlCommand mysqlCommand = new MySqlCommand();
+            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlConnection connection = new MySqlConnection();
+            try
+            {
+                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.Open();
+                string cmdText = pNombreSP;
+                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandType = CommandType.StoredProcedure;
+                MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.VarChar);
+                sqlParameter.Direction = ParameterDirection.Input;
+                sqlParameter.Value = (object)pNumCpe;
+                mysqlCommand.Parameters.Add(sqlParameter);
+                mysqlCommand.Connection = connection;
+                mysqlCommand.ExecuteNonQuery();
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                flag = true;
+            }
+            catch (MySqlException ex)
+            {
+                _log.Error((object)ex);
+                connection.Close();
+                connection.Dispose();
+                mysqlCommand.Dispose();
+                if (mySqlDataReader != null) mySqlDataReader.Dispose();
+                connection = (MySqlConnection)null;
+                mysqlCommand = (MySqlCommand)null;
+                mySqlDataReader = (MySqlDataReader)null;
+                flag = false;
+            }
+            return flag;
+        }
+    }
+}

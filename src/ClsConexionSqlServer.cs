@@ -1,0 +1,106 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+
+namespace VELVIRIO
+{
+    /// <summary>
+    /// Plain-text SQL helpers: the caller's string is run as is, so any values inside it must
+    /// already be escaped by the caller.
+    /// </summary>
+    public class ClsConexionSqlServer
+    {
+        /// <summary>
+        /// Returns the loaded rows, or an empty table on any exception, because all exceptions are
+        /// swallowed; an empty result and a failure cannot be told apart.
+        /// </summary>
+        public DataTable EjecutaConsulta(string sConsulta)
+        {
+            string connectionString = "server=192.168.1.5;Initial Catalog=BD_QUABEFEN_FAC; User=sa; Password = YOUR_PASSWORD;";
+            DataTable table = new DataTable();
+            SqlCommand command = new SqlCommand();
+            command.CommandTimeout = 100;
+            SqlDataReader dr = null;
+            SqlConnection connection = new SqlConnection();
+
+            try
+            {
+                connection.ConnectionString = connectionString;
+                connection.Open();
+
+                if (connection.State == ConnectionState.Closed)
+                    return table;
+
+                command.CommandText = sConsulta;
+                command.CommandType = CommandType.Text;
+                command.Connection = connection;
+
+                dr = command.ExecuteReader();
+
+                table.Load(dr);
+
+                connection.Close();
+
+                connection.Dispose(); command.Dispose(); dr.Dispose();
+                connection = null; command = null; dr = null;
+            }
+            catch (Exception ex)
+            {
+                connection.Close();
+
+                connection.Dispose();
+                command.Dispose();
+                if (dr != null) dr.Dispose();
+                connection = null;
+                command = null;
+                dr = null;
+            }
+            return table;
+        }
+
+        /// <summary>
+        /// Returns the affected row count from ExecuteNonQuery. Returns 0 on any exception and also
+        /// when no rows change. It connects with a different connection string from
+        /// EjecutaConsulta.
+        /// </summary>
+        public int EjecutaComando(string sComando)
+        {
+            string connectionString = "server=localhost;Initial Catalog=db_desarrollo; User=sa; Password = YOUR_PASSWORD;";
+            int resultado = 0;
+
+            SqlCommand command = new SqlCommand();
+            SqlConnection connection = new SqlConnection();
+
+            try
+            {
+                connection.ConnectionString = connectionString;
+                connection.Open();
+
+                if (connection.State == ConnectionState.Closed)
+                    return resultado;
+
+                command.CommandText = sComando;
+                command.CommandType = CommandType.Text;
+                command.Connection = connection;
+
+                resultado = command.ExecuteNonQuery();
+
+                connection.Close();
+                connection.Dispose();
+                command.Dispose();
+                connection = null;
+                command = null;
+            }
+            catch (Exception ex)
+            {
+                connection.Close();
+                connection.Dispose();
+                command.Dispose();
+                connection = null;
+                command = null;
+            }
+
+            return resultado;
+        }
+    }
+}
