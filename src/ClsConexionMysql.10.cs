@@ -11,7 +11,6 @@ namespace VELVIRIO
 {
     public partial class ClsConexionMysql
     {
-        private static readonly log4net.ILog _log = log4net.LogManager.GetLogger(typeof(ClsConexionMysql));
 
         /// <summary>
         /// Saves every header in lcabeceraWS, with its items, withholding, credit instalments and

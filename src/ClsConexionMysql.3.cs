@@ -1,6 +1,6 @@
 using log4net;
 using MySql.Data.MySqlClient;
-using GARTALIO_BE;
+using SEE_PRISATRO_BE;
 using System;
 using System.Configuration;
 using System.Data;

@@ -10,7 +10,7 @@ namespace VELVIRIO
     /// Each method opens its own connection from the ConexionMysql setting, runs one command and
     /// closes it. No state is kept between calls.
     /// </summary>
-    public class ClsConexionMysql
+    public partial class ClsConexionMysql
     {
         private static readonly log4net.ILog _log =
                log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);

@@ -1113,7 +1113,7 @@ namespace VELVIRIO
                 oCommandCabecera.Parameters.AddWithValue("pORIGEN_EXPOR", oCabecera.ORIGEN_EXPOR);
                 oCommandCabecera.Parameters.AddWithValue("pDESPACHO_EXPOR", oCabecera.DESPACHO_EXPOR);
                 oCommandCabecera.Parameters.AddWithValue("pSOLDTO_EXPOR", oCabecera.SOLDTO_EXPOR);
-                oCommandCabecera.Parameters.AddWithValue("pSHIPTO_EXPOR", oCabecera.SHIPTO_EXPOR);
+                oCommandCabecera.Parameters.AddWithValue("pSHIPTO_EXPOR", oCabecera.SHIITO_EXPOR);
                 oCommandCabecera.Parameters.AddWithValue("pNUMEROCAJAS_EXPOR", oCabecera.NUMEROCAJAS_EXPOR);
                 oCommandCabecera.Parameters.AddWithValue("pPESOBRUTO_EXPOR", oCabecera.PESOBRUTO_EXPOR);
                 oCommandCabecera.Parameters.AddWithValue("pPESONETO_EXPOR", oCabecera.PESONETO_EXPOR);

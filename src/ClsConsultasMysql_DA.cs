@@ -1,5 +1,5 @@
 using MySql.Data.MySqlClient;
-using GARTALIO_BE;
+using SEE_PRISATRO_BE;
 using System;
 using System.Data;
 

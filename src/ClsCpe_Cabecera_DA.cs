@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using GARTALIO_BE;
+using SEE_PRISATRO_BE;
 
 namespace VELVIRIO
 {

@@ -3,7 +3,7 @@ using System.Data;
 using log4net;
 
 using MySql.Data.MySqlClient;
-using GARTALIO_BE;
+using SEE_PRISATRO_BE;
 
 namespace VELVIRIO
 {

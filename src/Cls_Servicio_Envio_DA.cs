@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using log4net;
-using GARTALIO_BE;
+using SEE_PRISATRO_BE;
 using VELVIRIO;
 
 namespace VELVIRIO

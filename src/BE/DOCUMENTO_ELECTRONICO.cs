@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+
+namespace SEE_PRISATRO_BE
+{
+    public class DOCUMENTO_ELECTRONICO
+    {
+        public string COD_CLIENTE_EMIS { get; set; }
+        public string COD_LOC_EMIS { get; set; }
+        public string COD_MND { get; set; }
+        public string COD_OPERACION { get; set; }
+        public string COD_TIP_CPE { get; set; }
+        public string COD_TIP_ESCENARIO { get; set; }
+        public string COD_TIP_NIF_EMIS { get; set; }
+        public string COD_TIP_NIF_RECP { get; set; }
+        public string COD_UBI_EMIS { get; set; }
+        public string DATO_EXTRA_1 { get; set; }
+        public string DATO_EXTRA_2 { get; set; }
+        public string DATO_EXTRA_3 { get; set; }
+        public string DATO_EXTRA_4 { get; set; }
+        public string DESCRIP_DETRAC { get; set; }
+        public string DESPACHO_EXPOR { get; set; }
+        public string FEC_EMIS { get; set; }
+        public string FEC_VENCI { get; set; }
+        public string FLAG_ENVIO_AUTOMATICO { get; set; }
+        public string FLAG_PAGADO { get; set; }
+        public string GUIA_COD_UBIG_LLEGDA { get; set; }
+        public string GUIA_COD_UNID_MED { get; set; }
+        public string GUIA_MNT_TOTAL_BRUTO { get; set; }
+        public string GUIA_REMISION { get; set; }
+        public string GUIA_TXT_CERT_AUTO_TRNSP { get; set; }
+        public string GUIA_TXT_COD_MOD_TRNSP { get; set; }
+        public string GUIA_TXT_COD_OTR_TRNSP { get; set; }
+        public string GUIA_TXT_COD_UBIG { get; set; }
+        public string GUIA_TXT_DISTR { get; set; }
+        public string GUIA_TXT_DISTR_LLEGDA { get; set; }
+        public string GUIA_TXT_DMCL_FISC { get; set; }
+        public string GUIA_TXT_DMCL_FISC_LLEGDA { get; set; }
+        public string GUIA_TXT_DPTO { get; set; }
+        public string GUIA_TXT_DPTO_LLEGDA { get; set; }
+        public string GUIA_TXT_LIC_COND_TRNSP { get; set; }
+        public string GUIA_TXT_MARCA_AUTO_TRNSP { get; set; }
+        public string GUIA_TXT_PAIS { get; set; }
+        public string GUIA_TXT_PAIS_LLEGDA { get; set; }
+        public string GUIA_TXT_PLACA_AUTO_TRNSP { get; set; }
+        public string GUIA_TXT_PROV { get; set; }
+        public string GUIA_TXT_PROV_LLEGDA { get; set; }
+        public string GUIA_TXT_RUC_TRNSP { get; set; }
+        public string GUIA_TXT_RZN_SCL_TRNSP { get; set; }
+        public string GUIA_TXT_URB { get; set; }
+        public string GUIA_TXT_URB_LLEGDA { get; set; }
+        public string INFOS_DETRAC { get; set; }
+        public string MARCA_EXPOR { get; set; }
+        public string MNT_ANTICIPO { get; set; }
+        public string MNT_OTROS_CARGOS { get; set; }
+        public string MNT_TOT { get; set; }
+        public string MNT_TOT_A_PERCIBIR { get; set; }
+        public string MNT_TOT_BASE_IMPONIBLE { get; set; }
+        public string MNT_TOT_DESC_GLOBAL { get; set; }
+        public string MNT_TOT_DETRAC { get; set; }
+        public string MNT_TOT_EXONERADAS { get; set; }
+        public string MNT_TOT_GRATUITAS { get; set; }
+        public string MNT_TOT_GRAVADAS { get; set; }
+        public string MNT_TOT_IGV { get; set; }
+        public string MNT_TOT_IGV_ISC { get; set; }
+        public string MNT_TOT_INAFECTAS { get; set; }
+        public string MNT_TOT_PERCEPCION { get; set; }
+        public string NOM_RZN_SOC_EMIS { get; set; }
+        public string NOM_RZN_SOC_RECP { get; set; }
+        public string NUMEROCAJAS_EXPOR { get; set; }
+        public int NUM_CPE { get; set; }
+        public string NUM_CTA_BN { get; set; }
+        public string NUM_IDEN_RECP { get; set; }
+        public string NUM_RUC_EMIS { get; set; }
+        public string OBSERVACIONES { get; set; }
+        public string ORDEN_COMPRA { get; set; }
+        public string ORIGEN_EXPOR { get; set; }
+        public string PERCENT_DETRAC { get; set; }
+        public string PESOBRUTO_EXPOR { get; set; }
+        public string PESONETO_EXPOR { get; set; }
+        public string PORCENTAJE_DSCTO { get; set; }
+        public string PORCENTAJE_PERCEPCION { get; set; }
+        public string SHIPTO_EXPOR { get; set; }
+        public string SOLDTO_EXPOR { get; set; }
+        public string TIPO_CAMBIO { get; set; }
+        public string TIPO_PERCEPCION { get; set; }
+        public string TIP_DETRAC { get; set; }
+        public string TXT_COD_CPE_ANTICIPO { get; set; }
+        public string TXT_CONDICION_PAGO { get; set; }
+        public string TXT_CORRELATIVO { get; set; }
+        public string TXT_CORRELATIVO_ANTICIPO { get; set; }
+        public string TXT_CORREO_ADQUIRIENTE { get; set; }
+        public string TXT_DISTR_EMIS { get; set; }
+        public string TXT_DMCL_FISC_EMIS { get; set; }
+        public string TXT_DMCL_FISC_RECEP { get; set; }
+        public string TXT_DPTO_EMIS { get; set; }
+        public string TXT_PLACA { get; set; }
+        public string TXT_PROV_EMIS { get; set; }
+        public string TXT_SERIE { get; set; }
+        public string TXT_SERIE_ANTICIPO { get; set; }
+        public string TXT_URB_EMIS { get; set; }
+        public string VOLUMEN_EXPOR { get; set; }
+        public List<DETALLE_DOCUMENTO> items { get; set; }
+    }
+}
