@@ -545,7 +545,7 @@ namespace VELVIRIO
                 Debug(MprmPara[92].Value.ToString());
                 // This is the only output parameter and it gets no Value. The procedure fills it,
                 // and line 511 reads it back by this exact name.
-                MprmPara[93] = new MySqlParameter("pNumcpe", MySqlDbType.Int16, 11);
+                MprmPara[93] = new MySqlParameter("pNumcpe", MySqlDbType.Int32, 11);
                 MprmPara[93].Direction = ParameterDirection.Output;
 
                 // The command was created before the try block so that the catch block can always

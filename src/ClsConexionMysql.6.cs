@@ -187,7 +187,7 @@ namespace VELVIRIO
                         new MySqlParameter("pPESONETO_EXPOR", MySqlDbType.Decimal),
                         new MySqlParameter("pVOLUMEN_EXPOR", MySqlDbType.Decimal),
                         new MySqlParameter("pESTAD_ITEM", MySqlDbType.VarChar, 1),
-                        new MySqlParameter("pNumcpe", MySqlDbType.Int16, 11)
+                        new MySqlParameter("pNumcpe", MySqlDbType.Int32, 11)
 
                 };
 
@@ -613,6 +613,9 @@ namespace VELVIRIO
                 // AddRange keeps the array order. The binding still goes by parameter name,
                 // because the command type is StoredProcedure.
                 cmd.Parameters.AddRange(parameters);
+                foreach (string faltante in new[] { "pMNT_TOT_ICBPER", "pFEC_VENCI", "pMNT_TOT_DETRAC", "pPERCENT_DETRAC", "pDESCRIP_DETRAC", "pNUM_CTA_BN", "pTIP_DETRAC",
+                    "pINFOS_DETRAC", "pCOD_TIP_FRMPGO", "pMNTO_CRDT_TTAL", "pESTADO_ENTREGA_PEDIDO", "pFECHA_ENTREGA_PEDIDO", "pNUMERO_PEDIDO", "pTRANSPORTISTA_PEDIDO" })
+                    cmd.Parameters.AddWithValue(faltante, DBNull.Value);
                 // ExecuteNonQuery runs the procedure. The output parameter is filled only after
                 // this call returns.
                 cmd.ExecuteNonQuery();

@@ -127,6 +127,8 @@ namespace VELVIRIO
                 // The parameter names must match the stored procedure's declared parameter names,
                 // because the procedure is called by name with CommandType.StoredProcedure.
                 Comando.Parameters.AddRange(Parametros);
+                foreach (string faltante in new[] { "pVAL_UNIT_ICBPER", "pCANT_ICBPER_ITEM", "pMNT_ICBPER_ITEM" })
+                    Comando.Parameters.AddWithValue(faltante, DBNull.Value);
 
                 // No rows are read back; success means only that the procedure ran without a
                 // MySqlException.

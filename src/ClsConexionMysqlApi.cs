@@ -259,10 +259,10 @@ namespace VELVIRIO
                 {
                     retorno = new Cpe();
                     retorno.NUM_CPE = reader.GetInt32(0);
-                    // Every column is read with GetString or GetInt32, so a NULL in any of them
+                    // Every column is read with GetString, GetDateTime or GetInt32, so a NULL in any of them
                     // throws, and the catch turns that into a null result even though the row
                     // exists.
-                    retorno.FEC_EMIS = reader.GetString(1);
+                    retorno.FEC_EMIS = reader.GetDateTime(1).ToString("yyyy-MM-dd HH:mm:ss");
                     retorno.COD_TIP_CPE = reader.GetString(2);
                     retorno.TXT_SERIE = reader.GetString(3);
                     retorno.TXT_CORRELATIVO = reader.GetString(4);
