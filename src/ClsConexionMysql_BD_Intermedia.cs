@@ -577,21 +577,21 @@ namespace VELVIRIO
                 // parámetros para el procedimiento almacenado
                 MySqlParameter[] spParams = new MySqlParameter[13];
 
-                MySqlParameter param1 = new MySqlParameter("pFECHA_ENVIO_SUNAT", SqlDbType.DateTime);
-                MySqlParameter param2 = new MySqlParameter("pTICKET_SUNAT", SqlDbType.VarChar);
-                MySqlParameter param3 = new MySqlParameter("pFECHA_RECP_SUNAT", SqlDbType.DateTime);
-                MySqlParameter param4 = new MySqlParameter("pFEC_GENE_DOC_SUNAT", SqlDbType.DateTime);
-                MySqlParameter param5 = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", SqlDbType.VarChar);
-                MySqlParameter param6 = new MySqlParameter("pCOD_ESTADO_SUNAT", SqlDbType.Char);
-                MySqlParameter param7 = new MySqlParameter("pCOD_ESTADO_DOC", SqlDbType.Char);
+                MySqlParameter param1 = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
+                MySqlParameter param2 = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar);
+                MySqlParameter param3 = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
+                MySqlParameter param4 = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
+                MySqlParameter param5 = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar);
+                MySqlParameter param6 = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.String);
+                MySqlParameter param7 = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.String);
                 // The names decide the binding, so the order of assignment below does not have to
                 // follow the procedure's parameter order.
-                MySqlParameter param8 = new MySqlParameter("pFLAG_NUM_INT", SqlDbType.Char);
-                MySqlParameter param9 = new MySqlParameter("pFLAG_CORREO", SqlDbType.Char);
-                MySqlParameter param10 = new MySqlParameter("pFEC_RECP_DOC2", SqlDbType.DateTime);
-                MySqlParameter param11 = new MySqlParameter("pTXT_RESP", SqlDbType.Char);
-                MySqlParameter param12 = new MySqlParameter("pNUM_CPE_INTERMEDIA", SqlDbType.Int);
-                MySqlParameter param13 = new MySqlParameter("pCOD_CLIENTE_EMIS", SqlDbType.Char);
+                MySqlParameter param8 = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.String);
+                MySqlParameter param9 = new MySqlParameter("pFLAG_CORREO", MySqlDbType.String);
+                MySqlParameter param10 = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
+                MySqlParameter param11 = new MySqlParameter("pTXT_RESP", MySqlDbType.String);
+                MySqlParameter param12 = new MySqlParameter("pNUM_CPE_INTERMEDIA", MySqlDbType.Int32);
+                MySqlParameter param13 = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.String);
 
                 param1.Direction = System.Data.ParameterDirection.Input;
                 param1.Value = fecha_envio_sunat;
