@@ -267,14 +267,13 @@ namespace VELVIRIO
         }
 
         /// <summary>
-        /// Calls the procedure that carries the staging-side name, through the web-invoicing
-        /// connection. This differs from ObjConsulta_Cargar_Anticipos_DA, which calls
-        /// SP_CARGAR_ANTICIPOS.
+        /// Loads advance payments of one document through SP_CARGAR_ANTICIPOS, on the
+        /// web-invoicing connection, as ObjConsulta_Cargar_Anticipos_DA does.
         /// </summary>
         public bool ObjConsulta_Cargar_Anticipo_DA(ref DataTable otbl, string pnumcpe)
         {
             ClsConexionMysql_FacturadorWeb ocnn = new ClsConexionMysql_FacturadorWeb();
-            string p_nomSP = "SP_CARGAR_ANTICIPO_INTER_UBL_2_1";
+            string p_nomSP = "SP_CARGAR_ANTICIPOS";
             bool resultado = false;
 
             try
