@@ -341,6 +341,7 @@ namespace VELVIRIO
             bool bRpta = false;
             ClsConexionMysql Cn = new ClsConexionMysql();
             ClsQuerys qy = new ClsQuerys();
+            bRpta = new Cls_EnvioCorreo_DA().ObtenerPendienteEnvioCorreo_DA(ref oData, cod_cli_emis);
             return bRpta;
         }
 

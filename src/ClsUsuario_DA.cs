@@ -8,7 +8,7 @@ namespace VELVIRIO
        
 
         /// <summary>
-        /// True only when the user-and-password query returns at least one row; a query failure
+        /// True only when the user-and-password query counts at least one match; a query failure
         /// throws to the caller.
         /// </summary>
         public bool ObtenerUsuarioDA(ref DataTable oData, string pusuario, string ppassword)
@@ -16,7 +16,7 @@ namespace VELVIRIO
             bool oResultado = false;
             ClsConexionMysql ConMYSQL = new ClsConexionMysql(); ClsQuerysTablasSecundarias objQuerys = new ClsQuerysTablasSecundarias();
             oData = ConMYSQL.EjecutarConsulta(objQuerys.QueryObtenerUsuario(pusuario, ppassword));
-            if (oData.Rows.Count > 0) { oResultado = true; }
+            if (oData.Rows.Count > 0 && Convert.ToInt32(oData.Rows[0]["contar"]) > 0) { oResultado = true; }
 
             return oResultado;
         }
