@@ -45,7 +45,7 @@ namespace VELVIRIO.Tests
             da.ObetenerUltimoCorrelativoDA(ref dt, "01", "F001", cli.ToString());
             Assert.Equal("00000008", dt.Rows[0]["TXT_CORRELATIVO"]);
             da.ObjCorrelativoDA(ref dt);
-            Assert.Contains(dt.Select(), r => (string)r["TXT_CORRELATIVO"] == "00000050");
+            Assert.Contains(dt.Select(), r => r["TXT_CORRELATIVO"].ToString() == "00000050");
         }
     }
 }
