@@ -182,7 +182,7 @@ namespace VELVIRIO
 
         public static string queryObternerNumIntentosCabecera(string numCpe, string cliente)
         {
-            string objquery = "SELECT FLAG_NUM_INTENTOS as numIntentos " +
+            string objquery = "SELECT FLAG_NUM_INT as numIntentos " +
                 " FROM tbl_cpe_cabecera where COD_CLIENTE_EMIS= '" + cliente + "' AND NUM_CPE = '" + numCpe + "';";
             return objquery;
         }
