@@ -16,7 +16,7 @@ namespace VELVIRIO
         /// </summary>
         public DataTable EjecutaConsulta(string sConsulta)
         {
-            string connectionString = "server=192.168.1.5;Initial Catalog=BD_QUABEFEN_FAC; User=sa; Password = YOUR_PASSWORD;";
+            string connectionString = System.Configuration.ConfigurationManager.AppSettings["ConexionSqlServer"];
             DataTable table = new DataTable();
             SqlCommand command = new SqlCommand();
             command.CommandTimeout = 100;

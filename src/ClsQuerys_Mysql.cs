@@ -196,7 +196,7 @@ namespace VELVIRIO
                 "tbl_cpe_det_cabecera.MNT_ISC_ITEM," +
                 "tbl_cpe_det_cabecera.FK_CPE_INTERMEDIA," +
                 "tbl_cpe_det_cabecera.NUM_CPE," +
-                "tbl_cpe_det_cabecera.COD_CLIENTE_EMIS" +
+                "tbl_cpe_det_cabecera.COD_CLIENTE_EMIS, tbl_cpe_det_cabecera.NUM_VOUCHER, tbl_cpe_det_cabecera.ANNO_PROCESO, tbl_cpe_det_cabecera.MES_PROCESO" +
                 ")  values" +
                 "(" +
                 NUM_LIN_ITEM + ",'" +
@@ -214,7 +214,7 @@ namespace VELVIRIO
                 MNT_ISC_ITEM + "," +
                 NUM_CPE_INTERMEDIA + "," +
                 Numero(cpe) + ", '" +
-                Texto(COD_CLIENTE_EMIS) + "'); ";
+                Texto(COD_CLIENTE_EMIS) + "', " + NUM_CPE_INTERMEDIA + ", " + DateTime.Now.Year + ", " + DateTime.Now.Month + "); ";
         }
 
         /// <summary>
