@@ -260,7 +260,9 @@ namespace VELVIRIO.Tests
             Assert.Equal(2, Valor("SELECT FLAG_NUM_INT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + boleta));
             Assert.True(da.ActualizarFlagBoletasYNumeroIntentos_DA(boleta.ToString(), "0"));
             Assert.Equal(0, Valor("SELECT FLAG_NUM_INT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + boleta));
-            Assert.True(da.Updateticket_SunatResumen_DA(ref Unused, boleta.ToString(), cli.ToString()));
+            var ticket = new FAC_CABECERA { TICKET_ID_RECEP_SUNAT = "TB" };
+            Assert.True(da.Updateticket_SunatResumen_DA(ref ticket, boleta.ToString(), cli.ToString()));
+            Assert.Equal("TB", Valor("SELECT TICKET_ID_RECEP_SUNAT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + boleta));
 
             var envio = new Cls_Servicio_Envio_DA();
             DataTable t = null;
@@ -278,8 +280,6 @@ namespace VELVIRIO.Tests
             Assert.True(da.ActualizarBoletasNC_ND_Resumen_DA_Rechazado(anulacion.ToString(), Hoy + " 14:00:00", Hoy + " 14:00:00", "2323"));
             Assert.Equal("2323", Valor("SELECT COD_ERROR_SUNAT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + anulacion));
         }
-
-        private static FAC_CABECERA Unused = new FAC_CABECERA { TICKET_ID_RECEP_SUNAT = "TB" };
 
         [Fact]
         public void J35_BuildsSendsAndSettlesAVoidCommunication()

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace SEE_PRISATRO_BE
 {
     public class WS_FAC_ANTICIPO_INTER_BE
