@@ -3,7 +3,7 @@ using System.Data;
 using VELVIRIO;
 
 // Reads the settings in App.config (copied beside the program as Example.dll.config) and prints
-// the portal's lookup lists and one application path.
+// the portal's lookup lists.
 class Program
 {
     static void Main()
@@ -18,9 +18,5 @@ class Program
         tablas.ObjMonedaDA(ref dt);
         Console.WriteLine("Monedas:");
         foreach (DataRow r in dt.Rows) Console.WriteLine("  " + r["COD_MND"] + " " + r["TXT_DESCR"]);
-
-        string ruta = "(sin ruta)";
-        tablas.ObtenerRutaXML_PDF_DA(ref dt, ref ruta, "RUTA_XML");
-        Console.WriteLine("Ruta XML: " + ruta);
     }
 }
