@@ -8,12 +8,10 @@ namespace VELVIRIO.Tests
 {
     public class IntermediateTests
     {
-        /// <summary>An issuer in both tbl_cliente and tbl_cliente_inter, with its parameters 001 and 004.</summary>
-        private static int ClienteIntermedio(string ruc = null)
+        /// <summary>An issuer (tbl_cliente, read as tbl_cliente_inter) with its parameters 001 and 004.</summary>
+        private static int ClienteIntermedio(int? codigo = null)
         {
-            ruc = ruc ?? Db.Ruc();
-            int cli = Db.NuevoCliente(ruc);
-            Db.Exec($"INSERT INTO tbl_cliente_inter (NUM_COD_CLIENTE, NUM_RUC_EMIS, NOM_RZN_SOC_EMIS) VALUES ({cli}, '{ruc}', 'INTER {ruc}')");
+            int cli = codigo ?? Db.NuevoCliente();
             Db.Exec($"INSERT INTO tbl_cliente_parametros_inter VALUES ({cli}, '001', 'SERVICIO', 'beta'), ({cli}, '004', 'USUARIO SOL', 'MODDATOS')");
             return cli;
         }
@@ -170,12 +168,16 @@ namespace VELVIRIO.Tests
         public void J18_KeepsIntermediateIssuersAndTheirParameters()
         {
             string ruc = Db.Ruc();
-            int cli = ClienteIntermedio(ruc);
             var da = new Cls_Consulta_BD_Intermedia_DA();
-            Assert.True(da.ObjActualizarCliente_BDIntermedia_DA(ruc, "NUEVA RAZON", "AV. LIMA 1", "URB", "LIMA", "LIMA", "MIRAFLORES", "150122"));
+            Assert.True(da.ObjQueryInsertarCliente_BDIntermedia_DA(ruc, "RAZON", "", "", "", "", "", ""));
             DataTable t = null;
             Assert.True(da.Consulta_DatosEmpresa_BD_Inter_DA(ref t, ruc));
+            Assert.Equal("RAZON", t.Rows[0]["NOM_RZN_SOC_EMIS"]);
+            Assert.True(da.ObjActualizarCliente_BDIntermedia_DA(ruc, "NUEVA RAZON", "AV. LIMA 1", "URB", "LIMA", "LIMA", "MIRAFLORES", "150122"));
+            Assert.True(da.Consulta_DatosEmpresa_BD_Inter_DA(ref t, ruc));
+            Assert.Single(t.Rows);
             Assert.Equal("NUEVA RAZON", t.Rows[0]["NOM_RZN_SOC_EMIS"]);
+            int cli = ClienteIntermedio(Convert.ToInt32(Db.Scalar($"SELECT NUM_COD_CLIENTE FROM tbl_cliente WHERE NUM_RUC_EMIS = '{ruc}'")));
             Assert.Equal("2.0", t.Rows[0]["TXT_VERS_UBL"]);
 
             Assert.True(da.ObjActualizarParametros_SunatDA("produccion", "USUARIO2", "", "", "", "", "", "", "", "", "", "", "", cli.ToString()));

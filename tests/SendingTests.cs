@@ -61,7 +61,6 @@ namespace VELVIRIO.Tests
             Assert.True(da.ObtenerDetCabecera_GUIAREMISION_DA(ref t, guia.ToString()));
             Assert.Equal("Y", t.Rows[1]["COD_ITEM"]);
 
-            Db.Exec($"INSERT INTO tbl_cliente_inter (NUM_COD_CLIENTE, NUM_RUC_EMIS) VALUES ({cli}, '20000000001')");
             int inter = Convert.ToInt32(Valor($"INSERT INTO tbl_cpe_cabecera_inter (COD_CLIENTE_EMIS, COD_TIP_CPE, TXT_SERIE, TXT_CORRELATIVO, MNT_TOT) VALUES ({cli}, '03', 'B001', '7', 59); SELECT LAST_INSERT_ID();"));
             Db.Exec($"INSERT INTO tbl_cpe_det_cabecera_inter (NUM_CPE_INTERMEDIA, COD_CLIENTE_EMIS, NUM_LIN_ITEM) VALUES ({inter}, {cli}, 1), ({inter}, {cli}, 2)");
             Assert.True(da.ObtenerCabeceraPDF_DA(ref t, "20000000001", "03", "B001", "7", cli.ToString()));
