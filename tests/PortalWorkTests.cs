@@ -105,7 +105,7 @@ namespace VELVIRIO.Tests
                 ((d, t) => d.ConsultaCantidadCpesPorDeclarar_DA(ref t), "tbl_cpe_cabecera", "TXT_SERIE = 'F001', COD_ESTADO_DOC = '02', COD_ESTADO_SUNAT = '101'", "COD_ESTADO_DOC = '01'"),
                 ((d, t) => d.ConsultaCantidadCpesGuiaRemisionPorDeclarar_DA(ref t), "tbl_cpe_cabecera_guia_remision", "COD_ESTADO_DOC = '02', COD_ESTADO_SUNAT = '101'", "COD_ESTADO_DOC = '01'"),
                 ((d, t) => d.ConsultaCantidadCpesGuiaRemisionPorCargar_DA(ref t), "tbl_cpe_cabecera_guia_remision", "FLAG_CARGA = '0'", "FLAG_CARGA = '1'"),
-                ((d, t) => d.ConsultaCantidadCpesPorGenerarResumen_DA(ref t), "tbl_cpe_cabecera", "TXT_SERIE = 'B001', COD_IDEN_RD = 'RC', COD_ESTADO_DOC = '02', COD_ESTADO_SUNAT = '101'", "NUM_CPE_RESUMEN = 1"),
+                ((d, t) => d.ConsultaCantidadCpesPorGenerarResumen_DA(ref t), "tbl_cpe_cabecera", "TXT_SERIE = 'B001', COD_IDEN_RD = 'RC', COD_ESTADO_DOC = '02', COD_ESTADO_SUNAT = '101'", "NUM_CPE_RESUMEN = 1, FLAG_ENVIO_BOLETAS = '1'"),
             };
             foreach (var s in sondas)
             {

@@ -245,10 +245,20 @@ namespace VELVIRIO.Tests
         public void J34_RejectedOrRetriableSummariesAndVoidedBoletas()
         {
             int cli = Cliente();
-            int boleta = Doc(cli, $"COD_TIP_CPE = '03', TXT_SERIE = 'B002', TXT_CORRELATIVO = '5', FEC_EMIS = '{Hoy}', COD_ESTADO_DOC = '02', COD_ESTADO_SUNAT = '101', FLAG_NUM_INT = 1");
+            int boleta = Doc(cli, $"COD_TIP_CPE = '03', TXT_SERIE = 'B002', TXT_CORRELATIVO = '5', FEC_EMIS = '{Hoy}', COD_ESTADO_DOC = '02', COD_ESTADO_SUNAT = '101'");
             int anulacion = Doc(cli, $"COD_TIP_CPE = '03', TXT_SERIE = 'B002', TXT_CORRELATIVO = '5', FEC_EMIS = '{Hoy}', COD_IDEN_CB = 'C', COD_ESTADO_DOC = '02', COD_ESTADO_SUNAT = '101'");
             int res = Convert.ToInt32(Valor($"INSERT INTO tbl_cpe_cabecera_resumen_diario (COD_CLIENTE_EMIS, COD_ESTADO_DOC, COD_ESTADO_SUNAT) VALUES ({cli}, '02', '101'); SELECT LAST_INSERT_ID();"));
             var da = new ClsCpe_Cabecera_DA();
+            Func<bool> elegida = () =>
+            {
+                var filtro = new DataTable();
+                DataTable cabCliente = null;
+                Assert.True(da.ObtenerCabeceraResumenBolDA(ref filtro, ref cabCliente, Hoy, cli.ToString()));
+                return filtro.Rows.Cast<DataRow>().Any(r => (int)r["NUM_CPE"] == boleta);
+            };
+            Assert.True(elegida());
+            Assert.True(da.ActualizarResumenConCpes_DA(boleta.ToString(), res.ToString()));
+            Assert.False(elegida());
             Assert.True(da.RechazarResumen(res.ToString()));
             Assert.Equal("104", Valor("SELECT COD_ESTADO_SUNAT FROM tbl_cpe_cabecera_resumen_diario WHERE NUM_CPE_RESUMEN = " + res));
             Assert.True(da.UpdateticketSunatReintentable_DA(res.ToString()));
@@ -257,8 +267,10 @@ namespace VELVIRIO.Tests
             Assert.True(da.ActualizarFlagBoletas_DA(boleta.ToString(), "2"));
             Assert.True(da.ActualizarFlagBoletasNumIntentos_DA(boleta.ToString(), "1"));
             Assert.Equal(2, Valor("SELECT FLAG_NUM_INT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + boleta));
+            Assert.True(da.ActualizarEstadoDocSunatRsptSunat_DA(boleta.ToString(), "02", "101", "", "1"));
             Assert.True(da.ActualizarFlagBoletasYNumeroIntentos_DA(boleta.ToString(), "0"));
             Assert.Equal(0, Valor("SELECT FLAG_NUM_INT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + boleta));
+            Assert.True(elegida());
             var ticket = new FAC_CABECERA { TICKET_ID_RECEP_SUNAT = "TB" };
             Assert.True(da.Updateticket_SunatResumen_DA(ref ticket, boleta.ToString(), cli.ToString()));
             Assert.Equal("TB", Valor("SELECT TICKET_ID_RECEP_SUNAT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + boleta));
