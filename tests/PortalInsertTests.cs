@@ -140,6 +140,16 @@ namespace VELVIRIO.Tests
             Assert.Equal(0, CabecerasDe(otro).Rows.Count);
         }
 
+        [Fact]
+        public void J6_SavesADocumentWhoseEmptyDueDateIsNoDate()
+        {
+            int cli = Db.NuevoCliente();
+            var cab = CabeceraWS(cli, 84, "00000084");
+            cab.FEC_VENCI = "";
+            Assert.True(new cls_Proceso_CargaWS_DA().ObjInsertarCabecera_Intermedia_Portal_UBL_2_1_DA(new List<WS_FAC_CABECERA_INTER_BE> { cab }, DetallesWS(cli, 84), null, null));
+            Assert.Equal(DBNull.Value, CabecerasDe(cli).Rows[0]["FEC_VENCI"]);
+        }
+
         private static FAC_CABECERA_INTER CabeceraFacturador(int cli, string fk) => new FAC_CABECERA_INTER
         {
             FK_NUM_CPE_INTERMEDIA = fk, COD_CLIENTE_EMIS = cli.ToString(), COD_TIP_CPE = "01", COD_MND = "USD", COD_ESTADO_DOC = "02", COD_ESTD_SUNAT = "101",
