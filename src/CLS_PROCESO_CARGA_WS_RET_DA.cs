@@ -9,6 +9,8 @@ namespace VELVIRIO
     /// </summary>
     public class CLS_PROCESO_CARGA_WS_RET_DA
     {
+        private static readonly ILog _log = LogManager.GetLogger(typeof(CLS_PROCESO_CARGA_WS_RET_DA));
+
         /// <summary>
         /// Inserts one withholding header. The argument order must match the helper's signature
         /// exactly, because many adjacent parameters share the string type and a swap compiles
@@ -71,7 +73,7 @@ namespace VELVIRIO
             }
             catch (Exception ex)
             {
-                ex.ToString();
+                _log.Error(ex);
                 resultado = false;
             }
             return resultado;
@@ -115,7 +117,7 @@ namespace VELVIRIO
             }
             catch (Exception ex)
             {
-                ex.ToString();
+                _log.Error(ex);
                 resultado = false;
             }
             return resultado;

@@ -15,9 +15,10 @@ namespace VELVIRIO
         private static readonly log4net.ILog _log =
                log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>
-        /// Runs raw SQL text and returns the affected row count, or 0 on any failure.
+        /// Runs SQL text, with its parameters paired by index, and returns the affected row count,
+        /// or 0 on any failure.
         /// </summary>
-        public int EjecutaComando(string sComando)
+        public int EjecutaComando(string sComando, object[] paramName = null, object[] paramValue = null)
         {
             // Read outside the try, so a missing ConexionMysql key throws to the caller.
             string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
@@ -36,6 +37,8 @@ namespace VELVIRIO
                 cmd.CommandText = sComando;
                 cmd.CommandType = CommandType.Text;
                 cmd.Connection = conn;
+                for (int i = 0; paramName != null && i < paramName.Length; i++)
+                    cmd.Parameters.AddWithValue(paramName[i] + "", paramValue[i]);
                 // The count comes from ExecuteNonQuery. It stays 0 if the command failed.
                 iFilasAfectadas = cmd.ExecuteNonQuery();
                 conn.Close();
@@ -79,10 +82,10 @@ namespace VELVIRIO
         }
 
         /// <summary>
-        /// Runs a SQL query and returns its rows. It returns an empty table when the connection or
-        /// query fails.
+        /// Runs a SQL query, with its parameters paired by index, and returns its rows. It returns an
+        /// empty table when the connection or query fails.
         /// </summary>
-        public DataTable EjecutarConsulta(string sConsulta)
+        public DataTable EjecutarConsulta(string sConsulta, object[] paramName = null, object[] paramValue = null)
         {
             string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             DataTable oDT = new DataTable();
@@ -100,6 +103,8 @@ namespace VELVIRIO
                 cmd.CommandText = sConsulta;
                 cmd.CommandType = CommandType.Text;
                 cmd.Connection = conn;
+                for (int i = 0; paramName != null && i < paramName.Length; i++)
+                    cmd.Parameters.AddWithValue(paramName[i] + "", paramValue[i]);
                 dr = cmd.ExecuteReader();
                 oDT.Load(dr);
                 conn.Close();

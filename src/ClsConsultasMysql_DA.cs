@@ -164,6 +164,7 @@ namespace VELVIRIO
             ClsQuerys_Mysql qy = new ClsQuerys_Mysql();
 
             otbl = ObjConex.EjecutarConsulta(qy.objQueryConsultarDetalleMYsql());
+            bRpta = true;
             return bRpta;
         }
 
@@ -176,9 +177,9 @@ namespace VELVIRIO
             ClsQuerys qy = new ClsQuerys();
             try
             {
-                ObjConex.EjecutaComando(qy.ObjQueryInsertarCliente(numruc, nom_rzn_social,
-              txt_dom_fis_emis, txt_urb_emis, txt_dpto_emis, txt_prov_emis, txt_distr_emis,
-              cod_ubi_emis));
+                ObjConex.EjecutaComando(qy.ObjQueryInsertarCliente(),
+              new object[] { "@numruc", "@nom_rzn_social", "@txt_dom_fis_emis", "@txt_urb_emis", "@txt_dpto_emis", "@txt_prov_emis", "@txt_distr_emis", "@cod_ubi_emis" },
+              new object[] { numruc, nom_rzn_social, txt_dom_fis_emis, txt_urb_emis, txt_dpto_emis, txt_prov_emis, txt_distr_emis, cod_ubi_emis });
                 bRpta = true;
             }
             catch (Exception ex)
@@ -202,9 +203,9 @@ namespace VELVIRIO
             ClsQuerys qy = new ClsQuerys();
             try
             {
-                ObjConex.EjecutaComando(qy.ObjUpdate_Cliente(numruc, nom_rzn_social,
-              txt_dom_fis_emis, txt_urb_emis, txt_dpto_emis, txt_prov_emis, txt_distr_emis,
-              cod_ubi_emis, resolucion));
+                ObjConex.EjecutaComando(qy.ObjUpdate_Cliente(),
+              new object[] { "@numruc", "@nom_rzn_social", "@txt_dom_fis_emis", "@txt_urb_emis", "@txt_dpto_emis", "@txt_prov_emis", "@txt_distr_emis", "@cod_ubi_emis", "@resolucion" },
+              new object[] { numruc, nom_rzn_social, txt_dom_fis_emis, txt_urb_emis, txt_dpto_emis, txt_prov_emis, txt_distr_emis, cod_ubi_emis, resolucion });
                 bRpta = true;
             }
             catch (Exception ex)
@@ -227,8 +228,9 @@ namespace VELVIRIO
             ClsQuerys qy = new ClsQuerys();
             try
             {
-                int cantidad = ObjConex.EjecutaComando(qy.ObjUpdate_Sunat(wsUser, wsPass, vCorreo, vContra,
-              vSMTP, vPuerto, vSSL, vCorreo_Contribuyente, cod_cli));
+                int cantidad = ObjConex.EjecutaComando(qy.ObjUpdate_Sunat(),
+              new object[] { "@wsUser", "@wsPass", "@vCorreo", "@vContra", "@vSMTP", "@vPuerto", "@vSSL", "@vCorreo_Contribuyente", "@cod_cli" },
+              new object[] { wsUser, wsPass, vCorreo, vContra, vSMTP, vPuerto, vSSL, vCorreo_Contribuyente, cod_cli });
                 if (cantidad > 0)
                 {
                     bRpta = true;
@@ -258,9 +260,11 @@ namespace VELVIRIO
             ClsConexionMysql ObjConex = new ClsConexionMysql();
             try
             {
-                ObjConex.EjecutaComando(qy.ObjUpdateParam_Logo_DiasEnvio_Sunat(wsNomService,
-               vRutaPlantilla, vPassCertificado, vNomCertificado, vRutaTemporal, vTemplateFirmado, vFlagdiasResumen,
-               vFlagdiasBaja, vFlagdiasFact_Boleta, vRutaPDF, vLogo, vnumintentos, vflagmanual, vflagHomologacion, cod_cli));
+                bRpta = ObjConex.EjecutaComando(qy.ObjUpdateParam_Logo_DiasEnvio_Sunat(),
+               new object[] { "@wsNomService", "@vRutaPlantilla", "@vPassCertificado", "@vNomCertificado", "@vRutaTemporal", "@vTemplateFirmado", "@vFlagdiasResumen",
+               "@vFlagdiasBaja", "@vFlagdiasFact_Boleta", "@vRutaPDF", "@vLogo", "@vnumintentos", "@vflagmanual", "@vflagHomologacion", "@cod_cli" },
+               new object[] { wsNomService, vRutaPlantilla, vPassCertificado, vNomCertificado, vRutaTemporal, vTemplateFirmado, vFlagdiasResumen,
+               vFlagdiasBaja, vFlagdiasFact_Boleta, vRutaPDF, vLogo, vnumintentos, vflagmanual, vflagHomologacion, cod_cli }) > 0;
             }
             catch (Exception ex)
             {

@@ -40,7 +40,8 @@ namespace VELVIRIO
             try
             {
                 dMaestro = con.EjecutarConsulta(
-                    querys.querysCabecera_PDF(pRuc, pTipodoc, pSerie, pCorrelativo, pCliente));
+                    querys.querysCabecera_PDF(pRuc, pTipodoc, pSerie, pCorrelativo, pCliente),
+                    new object[] { "@pTipodoc", "@pSerie", "@pCorrelativo", "@pCliente" }, new object[] { pTipodoc, pSerie, pCorrelativo, pCliente });
                 retorna = true;
             }
             catch (Exception ex)
@@ -155,7 +156,7 @@ namespace VELVIRIO
             try
             {
                 dMaestro = con.EjecutarConsulta(
-                    querys.querysIdCabecera(Tipocpe, serie, correlativo, cliente));
+                    querys.querysIdCabecera(), new object[] { "@tipocpe", "@serie", "@correlativo", "@cliente" }, new object[] { Tipocpe, serie, correlativo, cliente });
                 retorna = true;
             }
             catch (Exception ex)

@@ -17,7 +17,7 @@ namespace VELVIRIO
             ClsQuerysTablasSecundarias csO_Query = new ClsQuerysTablasSecundarias();
 
             oData = oFunConexionMySQL.EjecutarConsulta(csO_Query.QueryObtenerMenuPrincipal(pcodusuario));
-           
+            rpta = true;
             return rpta;
         }
 

@@ -138,9 +138,9 @@ namespace VELVIRIO
             return sqlintermedia;
         }
 
-        public string querysIdCabecera(string tipocpe, string serie, string correlativo, string cliente)
+        public string querysIdCabecera()
         {
-            return "select cpe.NUM_CPE FROM tbl_cpe_cabecera as cpe where cpe.COD_CLIENTE_EMIS = '" + cliente + "' and cpe.TXT_SERIE = '" + serie + "' AND cpe.TXT_CORRELATIVO=" + correlativo + " AND cpe.COD_TIP_CPE= " + tipocpe + " AND cpe.COD_IDEN_CB <> 'C'";
+            return "select cpe.NUM_CPE FROM tbl_cpe_cabecera as cpe where cpe.COD_CLIENTE_EMIS = @cliente and cpe.TXT_SERIE = @serie AND cpe.TXT_CORRELATIVO= @correlativo + 0 AND cpe.COD_TIP_CPE= @tipocpe + 0 AND cpe.COD_IDEN_CB <> 'C'";
         }
 
         public string queryObtenerParametros(string pcodCliente)
@@ -256,25 +256,25 @@ namespace VELVIRIO
             return "UPDATE tbl_cpe_cabecera SET FLAG_NUM_INT = cast(FLAG_NUM_INT as unsigned) + 1 , FECHA_ENVIO_SUNAT = NOW() WHERE COD_TIP_CPE = '" + TipoCpe + "' and COD_CLIENTE_EMIS = '" + cliente + "' and COD_IDEN_CB = 'C' and NUM_CPE = " + numCpe + ";";
         }
 
-        public string ObjQueryInsertarCliente(string numruc, string nom_rzn_social, string txt_dom_fis_emis, string txt_urb_emis, string txt_dpto_emis, string txt_prov_emis, string txt_distr_emis, string cod_ubi_emis)
+        public string ObjQueryInsertarCliente()
         {
             return "INSERT INTO tbl_cliente (tbl_cliente.NUM_RUC_EMIS, tbl_cliente.NOM_RZN_SOC_EMIS, tbl_cliente.TXT_VERS_UBL, tbl_cliente.TXT_VERS_ESTRUCT_UBL, tbl_cliente.COD_TIP_NIF_EMIS, "+
             "tbl_cliente.TXT_DMCL_FISC_EMIS, tbl_cliente.TXT_URB_EMIS, tbl_cliente.TXT_DPTO_EMIS, tbl_cliente.TXT_PROV_EMIS, tbl_cliente.TXT_DISTR_EMIS, tbl_cliente.COD_UBI_EMIS) "+
-            " values('" + numruc + "','" + nom_rzn_social + "','2.0','1.0','6','" + txt_dom_fis_emis + "','" + txt_urb_emis + "','" + txt_dpto_emis + "','" + txt_prov_emis + "','" + txt_distr_emis + "','" + cod_ubi_emis + "'); ";
+            " values(@numruc, @nom_rzn_social, '2.0', '1.0', '6', @txt_dom_fis_emis, @txt_urb_emis, @txt_dpto_emis, @txt_prov_emis, @txt_distr_emis, @cod_ubi_emis); ";
         }
 
-        public string ObjUpdate_Cliente(string numruc, string nom_rzn_social, string txt_dom_fis_emis, string txt_urb_emis, string txt_dpto_emis, string txt_prov_emis, string txt_distr_emis, string cod_ubi_emis, string resolucion)
+        public string ObjUpdate_Cliente()
         {
-            return "UPDATE tbl_cliente SET tbl_cliente.NOM_RZN_SOC_EMIS  = '" + nom_rzn_social + "' " +
-            ",tbl_cliente.TXT_DMCL_FISC_EMIS = '" + txt_dom_fis_emis + "' " +
+            return "UPDATE tbl_cliente SET tbl_cliente.NOM_RZN_SOC_EMIS  = @nom_rzn_social " +
+            ",tbl_cliente.TXT_DMCL_FISC_EMIS = @txt_dom_fis_emis " +
             ",tbl_cliente.TXT_VERS_UBL = '2.0' ,tbl_cliente.TXT_VERS_ESTRUCT_UBL = '1.0' ,tbl_cliente.COD_TIP_NIF_EMIS = '6' " +
-            ",tbl_cliente.TXT_URB_EMIS = '" + txt_urb_emis + "' " +
-            ",tbl_cliente.TXT_DPTO_EMIS = '" + txt_dpto_emis + "' " +
-            ",tbl_cliente.TXT_PROV_EMIS = '" + txt_prov_emis + "' " +
-            ",tbl_cliente.TXT_DISTR_EMIS = '" + txt_distr_emis + "' " +
-            ",tbl_cliente.COD_UBI_EMIS = '" + cod_ubi_emis + "' " +
-            ",tbl_cliente.TXT_RESOLUCION_SUNAT = '" + resolucion + "' " +
-            "WHERE tbl_cliente.NUM_RUC_EMIS = '" + numruc + "' ";
+            ",tbl_cliente.TXT_URB_EMIS = @txt_urb_emis " +
+            ",tbl_cliente.TXT_DPTO_EMIS = @txt_dpto_emis " +
+            ",tbl_cliente.TXT_PROV_EMIS = @txt_prov_emis " +
+            ",tbl_cliente.TXT_DISTR_EMIS = @txt_distr_emis " +
+            ",tbl_cliente.COD_UBI_EMIS = @cod_ubi_emis " +
+            ",tbl_cliente.TXT_RESOLUCION_SUNAT = @resolucion " +
+            "WHERE tbl_cliente.NUM_RUC_EMIS = @numruc ";
         }
 
         public string ObjConsulta_Cliente(string numruc)
@@ -292,26 +292,24 @@ namespace VELVIRIO
             " from tbl_cliente as cli where cli.NUM_COD_CLIENTE = '" + codCliente + "'";
         }
 
-        public string ObjUpdate_Sunat(string wsUser, string wsPass, string vCorreo, string vContra, string vSMTP, string vPuerto, string vSSL, string vCorreo_Contribuyente, string cod_cli)
+        public string ObjUpdate_Sunat()
         {
-            return "update tbl_cliente_parametros set TXT_VALOR_PARAMETRO = case COD_PARAMETRO when '004' then '" + wsUser + "' when '005' then '" + wsPass + "' when '007' " +
-                " then '" + vCorreo + "' when '008' then '" + vContra + "' when '009' then '" + vSMTP + "' when '010' " +
-                " then '" + vPuerto + "' when '024' then '" + vSSL + "' when '025' then '" + vCorreo_Contribuyente + "' end " +
-                " where COD_PARAMETRO in ('004','005','007','008','009','010','024','025') and NUM_COD_CLIENTE = " + cod_cli + "; ";
+            return "update tbl_cliente_parametros set TXT_VALOR_PARAMETRO = case COD_PARAMETRO when '004' then @wsUser when '005' then @wsPass when '007' " +
+                " then @vCorreo when '008' then @vContra when '009' then @vSMTP when '010' " +
+                " then @vPuerto when '024' then @vSSL when '025' then @vCorreo_Contribuyente end " +
+                " where COD_PARAMETRO in ('004','005','007','008','009','010','024','025') and NUM_COD_CLIENTE = @cod_cli; ";
         }
 
-        public string ObjUpdateParam_Logo_DiasEnvio_Sunat(string wsNomService, string vRutaPlantilla, string vPassCertificado, string vNomCertificado, string vRutaTemporal, string vTemplateFirmado,
-        string vFlagdiasResumen, string vFlagdiasBaja, string vFlagdiasFact_Boleta, string vRutaPDF, string vLogo, string vnumintentos, string vflagmanual,
-        string vflagHomologacion, string cod_cli)
+        public string ObjUpdateParam_Logo_DiasEnvio_Sunat()
         {
-            return "update tbl_cliente_parametros set TXT_VALOR_PARAMETRO = case COD_PARAMETRO when '001' then '" + wsNomService + "' " +
-                " when '006' then '" + vFlagdiasResumen + "' when '011' then '" + vRutaTemporal.Replace(@"\", @"\\") + "' " +
-                " when '012' then '" + vRutaPlantilla.Replace(@"\", @"\\") + "' when '013' then '" + vTemplateFirmado.Replace(@"\", @"\\") + "' " +
-                " when '014' then '" + vPassCertificado + "' when '015' then '" + vNomCertificado + "' " +
-                " when '016' then '" + vFlagdiasBaja + "' when '017' then '" + vFlagdiasFact_Boleta + "' " +
-                " when '018' then '" + vRutaPDF.Replace(@"\", @"\\") + "' when '019' then '" + vLogo.Replace(@"\", @"\\") + "' when '020' then '" + vnumintentos + "' " +
-                " when '021' then '" + vflagmanual + "' when '022' then '" + vflagHomologacion + "' " +
-                " end where COD_PARAMETRO in ('001','006','011','012','013','014','015','016','017','018','019','020','021','022') and NUM_COD_CLIENTE = " + cod_cli + "; ";
+            return "update tbl_cliente_parametros set TXT_VALOR_PARAMETRO = case COD_PARAMETRO when '001' then @wsNomService " +
+                " when '006' then @vFlagdiasResumen when '011' then @vRutaTemporal " +
+                " when '012' then @vRutaPlantilla when '013' then @vTemplateFirmado " +
+                " when '014' then @vPassCertificado when '015' then @vNomCertificado " +
+                " when '016' then @vFlagdiasBaja when '017' then @vFlagdiasFact_Boleta " +
+                " when '018' then @vRutaPDF when '019' then @vLogo when '020' then @vnumintentos " +
+                " when '021' then @vflagmanual when '022' then @vflagHomologacion " +
+                " end where COD_PARAMETRO in ('001','006','011','012','013','014','015','016','017','018','019','020','021','022') and NUM_COD_CLIENTE = @cod_cli; ";
         }
 
         public string ObtenerClienteParametro(string pcodCliente)
@@ -737,8 +735,7 @@ namespace VELVIRIO
                 " Cpe.GUIA_TXT_PAIS_LLEGDA, Cpe.GUIA_TXT_PLACA_AUTO_TRNSP, Cpe.GUIA_TXT_CERT_AUTO_TRNSP, Cpe.GUIA_TXT_MARCA_AUTO_TRNSP, Cpe.GUIA_TXT_LIC_COND_TRNSP, " +
                 " Cpe.GUIA_TXT_RUC_TRNSP, Cpe.GUIA_TXT_COD_OTR_TRNSP, Cpe.GUIA_TXT_RZN_SCL_TRNSP, Cpe.GUIA_TXT_COD_MOD_TRNSP, Cpe.GUIA_MNT_TOTAL_BRUTO, Cpe.GUIA_COD_UNID_MED, Cpe.FEC_VENCI," +
                 " Cpe.MNT_TOT_DETRAC, Cpe.PERCENT_DETRAC, Cpe.DESCRIP_DETRAC, Cpe.NUM_CTA_BN, Cpe.TIP_DETRAC, Cpe.INFOS_DETRAC " +
-                " FROM tbl_cpe_cabecera_inter as Cpe inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE='" + pTipodoc + "' and  Cpe.TXT_SERIE='" + pSerie +
-                "' and Cpe.TXT_CORRELATIVO='" + pCorrelativo + "' and Cpe.COD_CLIENTE_EMIS = '" + pCliente + "' and COD_IDEN_CB <> 'C'";
+                " FROM tbl_cpe_cabecera_inter as Cpe inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE=@pTipodoc and  Cpe.TXT_SERIE=@pSerie and Cpe.TXT_CORRELATIVO=@pCorrelativo and Cpe.COD_CLIENTE_EMIS = @pCliente and COD_IDEN_CB <> 'C'";
 
             }
             if (pTipodoc == "03")
@@ -748,16 +745,14 @@ namespace VELVIRIO
                 " Cpe.GUIA_TXT_PAIS_LLEGDA, Cpe.GUIA_TXT_PLACA_AUTO_TRNSP, Cpe.GUIA_TXT_CERT_AUTO_TRNSP, Cpe.GUIA_TXT_MARCA_AUTO_TRNSP, Cpe.GUIA_TXT_LIC_COND_TRNSP, " +
                 " Cpe.GUIA_TXT_RUC_TRNSP, Cpe.GUIA_TXT_COD_OTR_TRNSP, Cpe.GUIA_TXT_RZN_SCL_TRNSP, Cpe.GUIA_TXT_COD_MOD_TRNSP, Cpe.GUIA_MNT_TOTAL_BRUTO, Cpe.GUIA_COD_UNID_MED, Cpe.FEC_VENCI," +
                 " Cpe.MNT_TOT_DETRAC, Cpe.PERCENT_DETRAC, Cpe.DESCRIP_DETRAC, Cpe.NUM_CTA_BN, Cpe.TIP_DETRAC, Cpe.INFOS_DETRAC " +
-                " FROM tbl_cpe_cabecera_inter as Cpe inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE='" + pTipodoc + "' and  Cpe.TXT_SERIE='" + pSerie +
-               "' and Cpe.TXT_CORRELATIVO='" + pCorrelativo + "' and Cpe.COD_CLIENTE_EMIS = '" + pCliente + "' and COD_IDEN_CB <>'C'";
+                " FROM tbl_cpe_cabecera_inter as Cpe inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE=@pTipodoc and  Cpe.TXT_SERIE=@pSerie and Cpe.TXT_CORRELATIVO=@pCorrelativo and Cpe.COD_CLIENTE_EMIS = @pCliente and COD_IDEN_CB <>'C'";
             }
             if (pTipodoc == "07")
             {
                 sql = sql + " ,Cpe.COD_TIP_NC_ND_REF ,Cpe.TXT_SERIE_REF, Cpe.FEC_EMIS_REF ,Cpe.TXT_CORRELATIVO_CPE_REF, Cpe.COD_CPE_REF, " +
                 " Cpe.MNT_TOT_DETRAC, Cpe.PERCENT_DETRAC, Cpe.DESCRIP_DETRAC, Cpe.NUM_CTA_BN, Cpe.TIP_DETRAC, Cpe.INFOS_DETRAC " +
                 "FROM tbl_cpe_cabecera_inter as Cpe "+
-                " inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE='" + pTipodoc + "' and  Cpe.TXT_SERIE='" + pSerie + 
-                "' and Cpe.TXT_CORRELATIVO='" + pCorrelativo + "'  and Cpe.COD_CLIENTE_EMIS = '" + pCliente + "' and COD_IDEN_CB <> 'C'";
+                " inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE=@pTipodoc and  Cpe.TXT_SERIE=@pSerie and Cpe.TXT_CORRELATIVO=@pCorrelativo  and Cpe.COD_CLIENTE_EMIS = @pCliente and COD_IDEN_CB <> 'C'";
 
             }
             if (pTipodoc == "08")
@@ -765,8 +760,7 @@ namespace VELVIRIO
                 sql = sql + ", Cpe.TXT_DMCL_FISC_RECEP,Cpe.COD_TIP_NC_ND_REF ,Cpe.TXT_SERIE_REF, Cpe.FEC_EMIS_REF ,Cpe.TXT_CORRELATIVO_CPE_REF, Cpe.COD_CPE_REF, " +
                 " Cpe.MNT_TOT_DETRAC, Cpe.PERCENT_DETRAC, Cpe.DESCRIP_DETRAC, Cpe.NUM_CTA_BN, Cpe.TIP_DETRAC, Cpe.INFOS_DETRAC " +
                 " FROM tbl_cpe_cabecera_inter as Cpe "+
-                " inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE='" + pTipodoc + "' and  Cpe.TXT_SERIE='" + pSerie +
-                "' and Cpe.TXT_CORRELATIVO='" + pCorrelativo + "' and Cpe.COD_CLIENTE_EMIS = '" + pCliente + "' and COD_IDEN_CB <> 'C'";
+                " inner join tbl_cliente_inter as cli on Cpe.COD_CLIENTE_EMIS = cli.NUM_COD_CLIENTE where Cpe.COD_TIP_CPE=@pTipodoc and  Cpe.TXT_SERIE=@pSerie and Cpe.TXT_CORRELATIVO=@pCorrelativo and Cpe.COD_CLIENTE_EMIS = @pCliente and COD_IDEN_CB <> 'C'";
             }
 
             return sql;

@@ -35,6 +35,12 @@ namespace VELVIRIO
             String queryString = "select doc.COD_ESTAD_SUNAT,doc.TXT_DESCR_ESTAD_DOC from tbl_estado_doc as doc;";
             return queryString;
         }
+        public string QueryMenuPrincipal()
+        {
+            String queryString = "select Opc.ID_OPCION, Opc.DESCR__OPCION , Opc.URL_PAGINA from tbl_opciones as Opc where Opc.FLAG_ESTADO = '1' and Opc.ID_ORDEN = 0;";
+            return queryString;
+        }
+
         #region Consultar datos para el Login
 
         public string QueryObtenerUsuario(string pusuario, string ppassword)
@@ -45,14 +51,14 @@ namespace VELVIRIO
 
         public string QueryObtenerMenuPrincipal(string pcodusario)
         {
-            string queryString = "select Opc.ID_OPCION, Opc.DESCR__OPCION , Opc.URL_PAGINA from tbl_perfil as p inner Join tbl_perfil_opcion as p_opcion on p.ID_PERFIL = p_opcion.perfil_id inner join tbl_opciones as Opc on Opc.ID_OPCION = p_opcion.opcion_id inner join tbl_usuario as U Where Opc.FLAG_ESTADO = '1' and U.COD_USUARIO = '" + Escapar(pcodusario) + "' and U.Flag_Estado = '1' and Opc.ID_ORDEN = 0;";
+            string queryString = "select Opc.ID_OPCION, Opc.DESCR__OPCION , Opc.URL_PAGINA from tbl_perfil as p inner Join tbl_perfil_opcion as p_opcion on p.ID_PERFIL = p_opcion.perfil_id inner join tbl_opciones as Opc on Opc.ID_OPCION = p_opcion.opcion_id inner join tbl_usuario as U on U.ID_PERFIL = p.ID_PERFIL Where Opc.FLAG_ESTADO = '1' and U.COD_USUARIO = '" + Escapar(pcodusario) + "' and U.Flag_Estado = '1' and Opc.ID_ORDEN = 0;";
             return queryString;
         }
 
 
         public string QueryObtenerSubMenu(string pcodusario, int porden)
         {
-            string queryString = "select Opc.ID_OPCION, Opc.DESCR__OPCION , Opc.URL_PAGINA from tbl_perfil as p inner Join tbl_perfil_opcion as p_opcion on p.ID_PERFIL = p_opcion.perfil_id inner join tbl_opciones as Opc on Opc.ID_OPCION = p_opcion.opcion_id inner join tbl_usuario as U Where Opc.FLAG_ESTADO = '1' and U.COD_USUARIO = '" + Escapar(pcodusario) + "' and U.Flag_Estado = '1' and Opc.ID_ORDEN = " + porden + "; ";
+            string queryString = "select Opc.ID_OPCION, Opc.DESCR__OPCION , Opc.URL_PAGINA from tbl_perfil as p inner Join tbl_perfil_opcion as p_opcion on p.ID_PERFIL = p_opcion.perfil_id inner join tbl_opciones as Opc on Opc.ID_OPCION = p_opcion.opcion_id inner join tbl_usuario as U on U.ID_PERFIL = p.ID_PERFIL Where Opc.FLAG_ESTADO = '1' and U.COD_USUARIO = '" + Escapar(pcodusario) + "' and U.Flag_Estado = '1' and Opc.ID_ORDEN = " + porden + "; ";
             return queryString;
         }
 

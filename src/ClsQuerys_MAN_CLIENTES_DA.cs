@@ -29,6 +29,7 @@ namespace VELVIRIO
                 command.Parameters.AddWithValue("@distr", Texto(oCabecera.TXT_DISTR_EMIS));
                 command.Parameters.AddWithValue("@ubigeo", Texto(oCabecera.COD_UBI_EMIS));
                 command.ExecuteNonQuery();
+                primerValor = true;
             }
             catch (Exception ex)
             {
@@ -60,6 +61,7 @@ namespace VELVIRIO
                 command.Parameters.AddWithValue("@ubigeo", Texto(oCabecera.COD_UBI_EMIS));
                 command.Parameters.AddWithValue("@ruc", Texto(oCabecera.NUM_RUC_EMIS));
                 command.ExecuteNonQuery();
+                primerValor = true;
             }
             catch (Exception ex)
             {
@@ -73,9 +75,9 @@ namespace VELVIRIO
         public DataTable CONSULTA_MAN_CLIENTES(string numruc)
         {
             DataTable dtDatos = new DataTable("Datos");
+            MySqlConnection myConn = new MySqlConnection(ConfigurationManager.ConnectionStrings["DbConexionMySql"].ToString());
             try
             {
-                MySqlConnection myConn = new MySqlConnection(ConfigurationManager.ConnectionStrings["DbConexionMySql"].ToString());
                 myConn.Open();
 
                 MySqlCommand command = new MySqlCommand("SELECT * FROM tbl_cliente where NUM_RUC_EMIS = @ruc", myConn);
@@ -86,6 +88,11 @@ namespace VELVIRIO
             catch (Exception ex)
             {
                 ex.ToString();
+                throw;
+            }
+            finally
+            {
+                myConn.Close();
             }
 
             return dtDatos;

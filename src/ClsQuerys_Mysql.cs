@@ -123,17 +123,17 @@ namespace VELVIRIO
                 Texto(pCOD_TIP_NIF_RECP) + "'," +
                 ParString(pNOM_RZN_SOC_RECP) + "," +
                 ParString(pTXT_DMCL_FISC_RECEP) + ", " +
-                pMNT_TOT_GRAVADAS + "," +
-                pMNT_TOT_INAFECTAS + ", " +
-                pMNT_TOT_EXONERADAS + "," +
-                pMNT_TOT_GRATUITAS + ", " +
-                pMNT_TOT_DESC_GLOBAL + "," +
-                pMNT_TOT_IGV + "," +
-                pMNT_TOT_IGV_ISC + ", " +
-                pMNT_TOT_BASE_IMPONIBLE + "," +
-                pMNT_TOT_PERCEPCION + "," +
-                pMNT_TOT_A_PERCIBIR + "," +
-                pMNT_TOT + ",'" +
+                pMNT_TOT_GRAVADAS.ToString(CultureInfo.InvariantCulture) + "," +
+                pMNT_TOT_INAFECTAS.ToString(CultureInfo.InvariantCulture) + ", " +
+                pMNT_TOT_EXONERADAS.ToString(CultureInfo.InvariantCulture) + "," +
+                pMNT_TOT_GRATUITAS.ToString(CultureInfo.InvariantCulture) + ", " +
+                pMNT_TOT_DESC_GLOBAL.ToString(CultureInfo.InvariantCulture) + "," +
+                pMNT_TOT_IGV.ToString(CultureInfo.InvariantCulture) + "," +
+                pMNT_TOT_IGV_ISC.ToString(CultureInfo.InvariantCulture) + ", " +
+                pMNT_TOT_BASE_IMPONIBLE.ToString(CultureInfo.InvariantCulture) + "," +
+                pMNT_TOT_PERCEPCION.ToString(CultureInfo.InvariantCulture) + "," +
+                pMNT_TOT_A_PERCIBIR.ToString(CultureInfo.InvariantCulture) + "," +
+                pMNT_TOT.ToString(CultureInfo.InvariantCulture) + ",'" +
                 Texto(pTXT_DESCR_MOTIVO_BAJA) + "','" +
                 Texto(pCOD_TIP_NC_ND_REF) + "','" +
                 Texto(pTXT_CORRELATIVO_CPE_REF) + "','" +
@@ -177,8 +177,8 @@ namespace VELVIRIO
                                         string numCpe)
         {
             var cpe = numCpe;
-            // MNT_DSCTO_ITEM arrives as a string and goes through Numero unquoted, so an empty
-            // discount throws instead of storing zero.
+            // MNT_DSCTO_ITEM arrives as a string and goes through Numero unquoted; an empty
+            // discount is stored as zero.
             return
                 "INSERT INTO `tbl_cpe_det_cabecera` (" +
                 "tbl_cpe_det_cabecera.NUM_LIN_ITEM, " +
@@ -201,17 +201,17 @@ namespace VELVIRIO
                 "(" +
                 NUM_LIN_ITEM + ",'" +
                 Texto(COD_UNID_ITEM) + "'," +
-                CANT_UNID_ITEM + ", " +
-                VAL_VTA_ITEM + ",'" +
+                CANT_UNID_ITEM.ToString(CultureInfo.InvariantCulture) + ", " +
+                VAL_VTA_ITEM.ToString(CultureInfo.InvariantCulture) + ",'" +
                 Texto(COD_TIP_AFECT_IGV_ITEM) + "', " +
-                PRC_VTA_UNIT_ITEM + "," +
-                Numero(MNT_DSCTO_ITEM) + "," +
-                MNT_IGV_ITEM + ",'" +
+                PRC_VTA_UNIT_ITEM.ToString(CultureInfo.InvariantCulture) + "," +
+                Numero(MNT_DSCTO_ITEM == "" ? "0" : MNT_DSCTO_ITEM) + "," +
+                MNT_IGV_ITEM.ToString(CultureInfo.InvariantCulture) + ",'" +
                 Texto(TXT_DESC_ITEM) + "','" +
                 Texto(COD_ITEM) + "'," +
-                VAL_UNIT_ITEM + " ,'" +
+                VAL_UNIT_ITEM.ToString(CultureInfo.InvariantCulture) + " ,'" +
                 Texto(COD_TIP_SIST_ISC) + "'," +
-                MNT_ISC_ITEM + "," +
+                MNT_ISC_ITEM.ToString(CultureInfo.InvariantCulture) + "," +
                 NUM_CPE_INTERMEDIA + "," +
                 Numero(cpe) + ", '" +
                 Texto(COD_CLIENTE_EMIS) + "', " + NUM_CPE_INTERMEDIA + ", " + DateTime.Now.Year + ", " + DateTime.Now.Month + "); ";
@@ -227,9 +227,7 @@ namespace VELVIRIO
         }
 
         /// <summary>
-        /// The subquery takes the maximum voucher across all years and months and issuers, so the
-        /// outer filter on the current year and month returns nothing once that maximum belongs to
-        /// another period.
+        /// Returns the highest voucher of the current year and month, across all issuers.
         /// </summary>
         public string objQueryConsultarDetalleMYsql()
         {
@@ -238,7 +236,7 @@ namespace VELVIRIO
             DateTime fecha = DateTime.Now;
             String año = Convert.ToString(fecha.Year);
             String mes = Convert.ToString(fecha.ToString("MM"));
-            return ("SELECT DISTINCT NUM_VOUCHER FROM tbl_cpe_det_cabecera WHERE NUM_VOUCHER = (SELECT MAX(NUM_VOUCHER) from tbl_cpe_det_cabecera) and ANNO_PROCESO= " + año + " and MES_PROCESO=" + mes + ";");
+            return ("SELECT DISTINCT NUM_VOUCHER FROM tbl_cpe_det_cabecera WHERE NUM_VOUCHER = (SELECT MAX(NUM_VOUCHER) from tbl_cpe_det_cabecera where ANNO_PROCESO= " + año + " and MES_PROCESO=" + mes + ") and ANNO_PROCESO= " + año + " and MES_PROCESO=" + mes + ";");
         }
 
         public String ConsultaClientesPortal()

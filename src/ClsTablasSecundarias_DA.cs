@@ -56,11 +56,9 @@ namespace VELVIRIO
 
         public bool ObtenerMenuPrincipal(ref DataTable oData)
         {
-            // Runs the same document-state query as ObjEstadoDocDA, so the table returned holds
-            // document states.
             bool oResultado = false;
             ClsConexionMysql ConMYSQL = new ClsConexionMysql(); ClsQuerysTablasSecundarias objQuerys = new ClsQuerysTablasSecundarias();
-            oData = ConMYSQL.EjecutarConsulta(objQuerys.QueryEstadoDoc());
+            oData = ConMYSQL.EjecutarConsulta(objQuerys.QueryMenuPrincipal());
 
             return oResultado;
         }

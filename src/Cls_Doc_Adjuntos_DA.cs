@@ -36,7 +36,7 @@ namespace VELVIRIO
             catch (Exception ex)
             {
                 ex.ToString();
-                return estado;
+                return false;
             }
             return estado;
 

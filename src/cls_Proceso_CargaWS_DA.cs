@@ -15,6 +15,8 @@ namespace VELVIRIO
     /// </summary>
     public class cls_Proceso_CargaWS_DA
     {
+        private static readonly ILog _log = LogManager.GetLogger(typeof(cls_Proceso_CargaWS_DA));
+
         /// <summary>
         /// Inserts one invoice header through SP_INSERTAR_CABECERA_PORTAL. Arguments are forwarded
         /// in the order the connection helper expects, so adding or reordering a parameter means
@@ -94,9 +96,8 @@ namespace VELVIRIO
             }
             catch (Exception ex)
             {
-                // The exception text is built but not kept. Failure shows up only as a false
-                // return.
-                ex.ToString();
+                // The exception is logged. Failure shows up only as a false return.
+                _log.Error(ex);
                 result = false;
             }
             return result;

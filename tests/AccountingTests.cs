@@ -44,21 +44,30 @@ namespace VELVIRIO.Tests
             Assert.Equal("CLIENTE UNO", vouchers.Rows[0]["RAZON_SOCIAL2"]);
             Assert.Equal(6, items.Rows.Count);
 
-            foreach (DataRow v in vouchers.Rows.Cast<DataRow>().Take(2))
+            decimal Dec(object valor) => Convert.ToDecimal(valor, System.Globalization.CultureInfo.InvariantCulture);
+            var cultura = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+            try
             {
-                DataTable nuevo = null;
-                Assert.True(portal.ObjInsertarCabeceraMysql_DA(ref nuevo, v["NUM_VOUCHER"].ToString(), v["COD_DOC"].ToString(), "PEN", "01", "101", "", cli.ToString(),
-                    v["NUM_SERIE"].ToString(), v["NUM_DOCUMENTO"].ToString(), "01", "", v["NUM_RUC1"].ToString(), "6", v["RAZON_SOCIAL2"].ToString(), v["DIRECCION1"].ToString(),
-                    Convert.ToDecimal(v["IMPORTE_SOL_AFE"]), 0, 0, 0, 0, Convert.ToDecimal(v["IMPORTE_IGV_SOL"]), 0, 0, 0, 0, Convert.ToDecimal(v["TOTAL_SOL"]),
-                    "", "", "", "", "", "", Convert.ToDateTime(v["FEC_RECEP"]).ToString("yyyy-MM-dd HH:mm:ss"), Llamada.Hoy, "0", "0", "", "", "", Llamada.Hoy, "", "0", "0"));
-                string numCpe = nuevo.Rows[0][0].ToString();
-                foreach (DataRow i in items.Select("NUM_VOUCHER = '" + v["NUM_VOUCHER"] + "'"))
-                    Assert.True(portal.InsertDetalleCabecera_MYSQL_DA(int.Parse(i["NUM_ITEM"].ToString()), "NIU", Convert.ToDecimal(i["CANTIDAD"]), Convert.ToDecimal(i["PREC_VENTA"]), "10",
-                        Convert.ToDecimal(i["PREC_VENTA"]), "0", 9, i["DES_PRODUCTO_CORTA"].ToString(), i["COD_PRODUCTO"].ToString(), Convert.ToDecimal(i["PREC_VENTA"]), "", 0,
-                        int.Parse(i["NUM_VOUCHER"].ToString()), cli.ToString(), numCpe));
-                Assert.Equal("02", Db.Scalar("SELECT COD_ESTADO_DOC FROM tbl_cpe_cabecera WHERE NUM_CPE = " + numCpe));
-                Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM tbl_cpe_det_cabecera WHERE NUM_CPE = " + numCpe));
+                foreach (DataRow v in vouchers.Rows.Cast<DataRow>().Take(2))
+                {
+                    DataTable nuevo = null;
+                    Assert.True(portal.ObjInsertarCabeceraMysql_DA(ref nuevo, v["NUM_VOUCHER"].ToString(), v["COD_DOC"].ToString(), "PEN", "01", "101", "", cli.ToString(),
+                        v["NUM_SERIE"].ToString(), v["NUM_DOCUMENTO"].ToString(), "01", "", v["NUM_RUC1"].ToString(), "6", v["RAZON_SOCIAL2"].ToString(), v["DIRECCION1"].ToString(),
+                        Dec(v["IMPORTE_SOL_AFE"]), 0, 0, 0, 0, Dec(v["IMPORTE_IGV_SOL"]), 0, 0, 0, 0, Dec(v["TOTAL_SOL"]),
+                        "", "", "", "", "", "", Convert.ToDateTime(v["FEC_RECEP"]).ToString("yyyy-MM-dd HH:mm:ss"), Llamada.Hoy, "0", "0", "", "", "", Llamada.Hoy, "", "0", "0"));
+                    string numCpe = nuevo.Rows[0][0].ToString();
+                    foreach (DataRow i in items.Select("NUM_VOUCHER = '" + v["NUM_VOUCHER"] + "'"))
+                        Assert.True(portal.InsertDetalleCabecera_MYSQL_DA(int.Parse(i["NUM_ITEM"].ToString()), "NIU", Dec(i["CANTIDAD"]), Dec(i["PREC_VENTA"]), "10",
+                            Dec(i["PREC_VENTA"]) + 0.5m, "", 9, i["DES_PRODUCTO_CORTA"].ToString(), i["COD_PRODUCTO"].ToString(), Dec(i["PREC_VENTA"]), "", 0,
+                            int.Parse(i["NUM_VOUCHER"].ToString()), cli.ToString(), numCpe));
+                    Assert.Equal("02", Db.Scalar("SELECT COD_ESTADO_DOC FROM tbl_cpe_cabecera WHERE NUM_CPE = " + numCpe));
+                    Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM tbl_cpe_det_cabecera WHERE NUM_CPE = " + numCpe));
+                    Assert.Equal(118m, Db.Scalar("SELECT MNT_TOT FROM tbl_cpe_cabecera WHERE NUM_CPE = " + numCpe));
+                    Assert.Equal(50.5m, Db.Scalar("SELECT MAX(PRC_VTA_UNIT_ITEM) FROM tbl_cpe_det_cabecera WHERE NUM_CPE = " + numCpe));
+                }
             }
+            finally { System.Globalization.CultureInfo.CurrentCulture = cultura; }
 
             Assert.True(portal.objConsultaUltimoRegistroMYsql_DA(ref ultimo, cli.ToString()));
             string ultimoVoucher = ultimo.Rows[0]["FK_NUM_CPE_INTERMEDIA"].ToString();
@@ -66,7 +75,8 @@ namespace VELVIRIO.Tests
             sqlServer.ObjConsultas_DA(ref vouchers, ultimoVoucher);
             Assert.Equal("3", vouchers.Rows.Cast<DataRow>().Single()["NUM_VOUCHER"].ToString());
 
-            portal.objConsultarUltimoDetalleMYsql_DA(ref ultimo);
+            Db.Exec($"INSERT INTO tbl_cpe_det_cabecera (NUM_VOUCHER, ANNO_PROCESO, MES_PROCESO) VALUES (999999, {hoy.Year - 1}, 12)");
+            Assert.True(portal.objConsultarUltimoDetalleMYsql_DA(ref ultimo));
             Assert.Equal("2", ultimo.Rows[0]["NUM_VOUCHER"].ToString());
             sqlServer.ObjConsultasDetalle_Cab_DA(ref items, ultimo.Rows[0]["NUM_VOUCHER"].ToString());
             Assert.Equal(new[] { "3", "3" }, items.Rows.Cast<DataRow>().Select(r => r["NUM_VOUCHER"].ToString()));

@@ -193,10 +193,10 @@ namespace VELVIRIO.Tests
             string otroRuc = Db.Ruc();
             Assert.True(da.ObjQueryInsertarCliente_BDIntermedia_DA(otroRuc, "OTRA", "", "", "", "", "", ""));
             var man = new ClsQuerys_MAN_CLIENTES_DA();
-            man.UPDATE_MAN_CLIENTE(new FAC_CABECERA { NUM_RUC_EMIS = otroRuc, NOM_RZN_SOC_EMIS = "OTRA S.A.C." });
+            Assert.True(man.UPDATE_MAN_CLIENTE(new FAC_CABECERA { NUM_RUC_EMIS = otroRuc, NOM_RZN_SOC_EMIS = "OTRA S.A.C." }));
             Assert.Equal("OTRA S.A.C.", man.CONSULTA_MAN_CLIENTES(otroRuc).Rows[0]["NOM_RZN_SOC_EMIS"]);
             string tercerRuc = Db.Ruc();
-            man.INSERT_MAN_CLIENTE(new FAC_CABECERA { NUM_RUC_EMIS = tercerRuc, NOM_RZN_SOC_EMIS = "TERCERA" });
+            Assert.True(man.INSERT_MAN_CLIENTE(new FAC_CABECERA { NUM_RUC_EMIS = tercerRuc, NOM_RZN_SOC_EMIS = "TERCERA" }));
             Assert.Equal("6", man.CONSULTA_MAN_CLIENTES(tercerRuc).Rows[0]["COD_TIP_NIF_EMIS"]);
         }
 

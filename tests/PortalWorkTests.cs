@@ -49,11 +49,13 @@ namespace VELVIRIO.Tests
         {
             string ruc = Db.Ruc();
             var da = new ClsConsultasMysql_DA();
-            Assert.True(da.ObjQueryInsertarCliente_DA(ruc, "PORTAL SAC", "JR. UNO 1", "URB", "LIMA", "LIMA", "LINCE", "150116"));
-            Assert.True(da.ObjActualizarCliente_Portal_DA(ruc, "PORTAL S.A.C.", "JR. UNO 1", "URB", "LIMA", "LIMA", "LINCE", "150116", "RS-034"));
+            Assert.True(da.ObjQueryInsertarCliente_DA(ruc, "D'ONOFRIO SAC", "JR. O'HIGGINS 1", "URB", "LIMA", "LIMA", "LINCE", "150116"));
             DataTable t = null;
             Assert.True(da.ObjConsultar_Cliente_DA(ref t, ruc));
-            Assert.Equal("PORTAL S.A.C.", t.Rows[0]["NOM_RZN_SOC_EMIS"]);
+            Assert.Equal("JR. O'HIGGINS 1", t.Rows[0]["TXT_DMCL_FISC_EMIS"]);
+            Assert.True(da.ObjActualizarCliente_Portal_DA(ruc, "PORTAL D'ONOFRIO S.A.C.", "JR. UNO 1", "URB", "LIMA", "LIMA", "LINCE", "150116", "RS-034"));
+            Assert.True(da.ObjConsultar_Cliente_DA(ref t, ruc));
+            Assert.Equal("PORTAL D'ONOFRIO S.A.C.", t.Rows[0]["NOM_RZN_SOC_EMIS"]);
             Assert.True(da.ConsultaClientesPortal_DA(ref t));
             Assert.Contains(t.Select(), r => (string)r["NUM_RUC_EMIS"] == ruc);
             Assert.True(da.ConsultaClientesInter_DA(ref t));
@@ -72,11 +74,12 @@ namespace VELVIRIO.Tests
             foreach (string cod in new[] { "001", "004", "005", "007", "018", "020" })
                 Db.Exec($"INSERT INTO tbl_cliente_parametros VALUES ({cli}, '{cod}', 'P{cod}', '')");
             var da = new ClsConsultasMysql_DA();
-            Assert.True(da.ObjActualizar_SunatDA("MODDATOS", "moddatos", "correo@empresa.pe", "x", "smtp", "587", "1", "ventas@empresa.pe", cli.ToString()));
+            Assert.True(da.ObjActualizar_SunatDA("MODDATOS", "mod'datos", "correo@empresa.pe", "x", "smtp", "587", "1", "ventas@empresa.pe", cli.ToString()));
             Assert.False(da.ObjActualizar_SunatDA("U", "P", "", "", "", "", "", "", "999999"));
-            da.ObjActualizarParam_Logo_DiasEnvio_SunatDA("beta", "C:\\plantillas", "clave", "cert.pfx", "C:\\tmp", "C:\\firmado", "1", "1", "1", "C:\\pdf\\salida", "logo.png", "3", "0", "1", cli.ToString());
+            Assert.True(da.ObjActualizarParam_Logo_DiasEnvio_SunatDA("beta", "C:\\plantillas", "cla've", "cert.pfx", "C:\\tmp", "C:\\firmado", "1", "1", "1", "C:\\pdf\\salida", "logo.png", "3", "0", "1", cli.ToString()));
             DataTable t = null;
             Assert.True(da.ObtenerClienteParametro_Sunat_DA(ref t, cli.ToString()));
+            Assert.Equal("mod'datos", t.Select("COD_PARAMETRO = '005'")[0]["TXT_VALOR_PARAMETRO"]);
             Assert.Equal("C:\\pdf\\salida", t.Select("COD_PARAMETRO = '018'")[0]["TXT_VALOR_PARAMETRO"]);
             Assert.Equal("3", t.Select("COD_PARAMETRO = '020'")[0]["TXT_VALOR_PARAMETRO"]);
             Assert.True(da.ObjConsultar_SUNAT_DA(ref t, ruc));
@@ -125,6 +128,7 @@ namespace VELVIRIO.Tests
         {
             int cli = Db.NuevoCliente();
             string recp = "1" + Db.Ruc();
+            int sinPdf = Documento(cli, "COD_TIP_CPE = '01', TXT_SERIE = 'F001', TXT_CORRELATIVO = '3', COD_ESTADO_DOC = '02'");
             int uno = Documento(cli, $"COD_TIP_CPE = '01', TXT_SERIE = 'F001', TXT_CORRELATIVO = '1', COD_ESTADO_DOC = '01', NUM_IDEN_RECP = '{recp}', TXT_CORREO_ADQUIRIENTE = 'compras@cliente.pe', NUM_RUC_EMIS = '20100000001', TXT_XML_ENVIO_SUNAT = '<Invoice/>', TXT_XML_RESPUESTA_SUNAT = '<CDR/>', TXT_PDF_CPE = x'255044462D'");
             int dos = Documento(cli, $"COD_TIP_CPE = '03', TXT_SERIE = 'B001', TXT_CORRELATIVO = '2', COD_ESTADO_DOC = '01', NUM_IDEN_RECP = '{recp}', TXT_CORREO_ADQUIRIENTE = 'compras@cliente.pe'");
             var correo = new Cls_EnvioCorreo_DA();
@@ -142,6 +146,7 @@ namespace VELVIRIO.Tests
             Assert.True(new Cls_Doc_Adjuntos_DA().GetDocAdjuntos_DA(uno.ToString(), "01", ref ruc, ref tipo, ref serie, ref correlativo, ref xml, ref cdr, ref pdf));
             Assert.Equal("<CDR/>", cdr);
             Assert.Equal("%PDF-", System.Text.Encoding.ASCII.GetString(pdf));
+            Assert.False(new Cls_Doc_Adjuntos_DA().GetDocAdjuntos_DA(sinPdf.ToString(), "01", ref ruc, ref tipo, ref serie, ref correlativo, ref xml, ref cdr, ref pdf));
 
             Assert.True(correo.ActualizarEstadoCorreo_DA(uno.ToString(), "01", cli.ToString()));
             Assert.True(correo.ActualizarEstadoCorreoErroneo_DA(dos.ToString()));
@@ -156,9 +161,9 @@ namespace VELVIRIO.Tests
             string ruc = Db.Ruc();
             int cli = Db.NuevoCliente(ruc);
             string usuario = "portal" + ruc;
-            Db.Exec($"INSERT INTO tbl_usuario (COD_USUARIO, PASSWORD, Flag_Estado, NUM_RUC_EMIS) VALUES ('{usuario}', 'secreta', '1', '{ruc}')");
-            Db.Exec("INSERT IGNORE INTO tbl_perfil VALUES (1); INSERT IGNORE INTO tbl_opciones VALUES (901, 'Documentos', '/docs', '1', 0), (902, 'Consulta', '/docs/consulta', '1', 901);" +
-                    "INSERT IGNORE INTO tbl_perfil_opcion VALUES (1, 901), (1, 902)");
+            Db.Exec($"INSERT INTO tbl_usuario (COD_USUARIO, PASSWORD, Flag_Estado, NUM_RUC_EMIS, ID_PERFIL) VALUES ('{usuario}', 'secreta', '1', '{ruc}', 1)");
+            Db.Exec("INSERT IGNORE INTO tbl_perfil VALUES (1), (2); INSERT IGNORE INTO tbl_opciones VALUES (901, 'Documentos', '/docs', '1', 0), (902, 'Consulta', '/docs/consulta', '1', 901), (903, 'Usuarios', '/admin', '1', 0);" +
+                    "INSERT IGNORE INTO tbl_perfil_opcion VALUES (1, 901), (1, 902), (2, 903)");
             var da = new ClsUsuario_DA();
             DataTable t = null;
             Assert.True(da.ObtenerUsuarioDA(ref t, usuario, "secreta"));
@@ -168,11 +173,14 @@ namespace VELVIRIO.Tests
             Assert.False(da.Consulta_Usuario_ClienteDA(ref t, usuario, "errada"));
 
             var menu = new ClsMenu_DA();
-            menu.ObtenermenuPrincipal_DA(ref t, usuario);
+            Assert.True(menu.ObtenermenuPrincipal_DA(ref t, usuario));
             Assert.Contains(t.Select(), r => (string)r["URL_PAGINA"] == "/docs");
+            Assert.DoesNotContain(t.Select(), r => (string)r["URL_PAGINA"] == "/admin");
             Assert.DoesNotContain(t.Select(), r => (string)r["URL_PAGINA"] == "/docs/consulta");
             Assert.True(menu.ObtenerSubmenuPrincipal_DA(ref t, usuario, 901));
             Assert.Contains(t.Select(), r => (string)r["URL_PAGINA"] == "/docs/consulta");
+            new ClsTablasSecundarias_DA().ObtenerMenuPrincipal(ref t);
+            Assert.Contains(t.Select(), r => (string)r["URL_PAGINA"] == "/docs");
         }
     }
 }
