@@ -64,10 +64,11 @@ namespace VELVIRIO
         }
 
         /// <summary>
-        /// Runs a raw SELECT and returns the rows. Any exception yields an empty or partly filled
-        /// table rather than an error, so callers cannot tell failure from no rows.
+        /// Runs a SELECT, with its parameters paired by index, and returns the rows. Any exception
+        /// yields an empty or partly filled table rather than an error, so callers cannot tell
+        /// failure from no rows.
         /// </summary>
-        public DataTable EjecutaConsulta(string sConsulta)
+        public DataTable EjecutaConsulta(string sConsulta, object[] paramName = null, object[] paramValue = null)
         {
             string sConexion = ConfigurationManager.AppSettings["ConexionMysqlInter"].ToString();
             DataTable oDataTable = new DataTable();
@@ -87,6 +88,8 @@ namespace VELVIRIO
                 oCommandSql.CommandText = sConsulta;
                 oCommandSql.CommandType = System.Data.CommandType.Text;
                 oCommandSql.Connection = oConnection;
+                for (int i = 0; paramName != null && i < paramName.Length; i++)
+                    oCommandSql.Parameters.AddWithValue(Convert.ToString(paramName[i]), paramValue[i]);
                 oMsqlDataReader = oCommandSql.ExecuteReader();
                 // Load consumes the reader to the end, so the reader must stay open until this
                 // returns, and only then is the connection closed.
@@ -163,6 +166,9 @@ namespace VELVIRIO
             }
             catch (Exception)
             {
+                oConnection.Close();
+                oConnection.Dispose();
+                oCommandSql.Dispose();
                 bResultadoSP = false;
             }
 
@@ -1310,7 +1316,7 @@ namespace VELVIRIO
                 // Rollback undoes everything written in this transaction, including the header
                 // whose id was already copied into oCabecera.NUM_CPE. That id must not be used
                 // after a failure.
-                oTransaction.Rollback();
+                oTransaction?.Rollback();
                 oConnection.Close();
                 throw;
             }
@@ -1546,7 +1552,7 @@ namespace VELVIRIO
                 err.ToString();
 
                 resultado_sp = false;
-                oTransaction.Rollback();
+                oTransaction?.Rollback();
                 oConnection.Close();
                 throw;
             }
@@ -1629,7 +1635,7 @@ namespace VELVIRIO
             {
                 err.ToString();
                 resultado_sp = false;
-                oTransaction.Rollback();
+                oTransaction?.Rollback();
                 oConnection.Close();
                 throw;
             }

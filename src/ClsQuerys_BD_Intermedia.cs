@@ -106,7 +106,7 @@ namespace VELVIRIO
 
             if (pCodCpe.Length > 0)
             {
-                pcadena = pcadena + "cab.COD_TIP_CPE IN (" + pCodCpe + ") AND ";
+                pcadena = pcadena + "FIND_IN_SET(cab.COD_TIP_CPE, REPLACE(REPLACE(@pCodCpe, CHAR(39), ''), ' ', '')) AND ";
             }
             if (pSerie != todos && pSerie != "")
             {
@@ -205,10 +205,10 @@ namespace VELVIRIO
             public string ObjQueryInsertarCliente(string numruc, string nom_rzn_social, string txt_dom_fis_emis, string txt_urb_emis, string txt_dpto_emis, string txt_prov_emis, string txt_distr_emis, string cod_ubi_emis)
             {
                 string pcadena = "";
-                pcadena = @"INSERT INTO `tbl_cliente` "+
-"(tbl_cliente.NUM_RUC_EMIS, tbl_cliente.NOM_RZN_SOC_EMIS, tbl_cliente.TXT_VERS_UBL, tbl_cliente.TXT_VERS_ESTRUCT_UBL, "+
-"tbl_cliente.COD_TIP_NIF_EMIS, tbl_cliente.TXT_DMCL_FISC_EMIS, tbl_cliente.TXT_URB_EMIS, tbl_cliente.TXT_DPTO_EMIS, "+
-"tbl_cliente.TXT_PROV_EMIS, tbl_cliente.TXT_DISTR_EMIS, tbl_cliente.COD_UBI_EMIS) values(" +
+                pcadena = @"INSERT INTO `tbl_cliente_inter` "+
+"(tbl_cliente_inter.NUM_RUC_EMIS, tbl_cliente_inter.NOM_RZN_SOC_EMIS, tbl_cliente_inter.TXT_VERS_UBL, tbl_cliente_inter.TXT_VERS_ESTRUCT_UBL, "+
+"tbl_cliente_inter.COD_TIP_NIF_EMIS, tbl_cliente_inter.TXT_DMCL_FISC_EMIS, tbl_cliente_inter.TXT_URB_EMIS, tbl_cliente_inter.TXT_DPTO_EMIS, "+
+"tbl_cliente_inter.TXT_PROV_EMIS, tbl_cliente_inter.TXT_DISTR_EMIS, tbl_cliente_inter.COD_UBI_EMIS) values(" +
 "'" + Escapar(numruc) + "'" +
 ",'" + Escapar(nom_rzn_social) + "'" +
 ",'2.0'" +

@@ -8,6 +8,8 @@ namespace VELVIRIO
 {
     public class Cls_Consulta_BD_Intermedia_DA 
     {
+        private static readonly log4net.ILog _log = log4net.LogManager.GetLogger(typeof(Cls_Consulta_BD_Intermedia_DA));
+
         public bool ObjClsConsulta_BD_Intermedia_DA(ref DataTable otbl, string pUltimoregistroportal, string codCli)
         {
             ClsQuerys_BD_Intermedia objcls = new ClsQuerys_BD_Intermedia();
@@ -52,7 +54,8 @@ namespace VELVIRIO
             ClsConexionMysql_BD_Intermedia objcon = new ClsConexionMysql_BD_Intermedia();
             try
             {
-                otbl = objcon.EjecutaConsulta(objcls.ObjConsultaCpesWS(pCodCpe, pSerie, pFechaInicio, pFechafin, pEstadoSunat, pCodMoneda));
+                otbl = objcon.EjecutaConsulta(objcls.ObjConsultaCpesWS(pCodCpe, pSerie, pFechaInicio, pFechafin, pEstadoSunat, pCodMoneda),
+                    new object[] { "@pCodCpe" }, new object[] { pCodCpe });
                 estado = true;
             }
             catch (Exception ex)
@@ -187,7 +190,7 @@ namespace VELVIRIO
             }
             catch (Exception ex)
             {
-                ex.ToString();
+                _log.Error(ex);
                 estado = false;
                 return estado;
             }
