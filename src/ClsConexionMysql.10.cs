@@ -305,6 +305,7 @@ namespace VELVIRIO
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
 

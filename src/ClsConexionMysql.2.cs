@@ -145,11 +145,10 @@ namespace VELVIRIO
                 // Every parameter name from here on must match the stored procedure's parameter
                 // names. If a name is changed on only one side, the call fails with a
                 // MySqlException.
-                MprmPara[0] = new MySqlParameter("pNUM_CPE_INTERMEDIA", MySqlDbType.Int16, 11);
+                MprmPara[0] = new MySqlParameter("pNUM_CPE_INTERMEDIA", MySqlDbType.Int32, 11);
                 MprmPara[0].Direction = ParameterDirection.Input;
-                // int.Parse throws a FormatException on null, empty or non-numeric text. That
-                // exception is not a MySqlException, so it escapes the catch and the open
-                // connection is left to the caller's fate.
+                // int.Parse throws a FormatException on null, empty or non-numeric text. The
+                // catch below then closes the connection and returns false.
                 MprmPara[0].Value = int.Parse(pNUM_CPE_INTERMEDIA);
                 // Every value is logged through Debug right after it is set. Calling ToString on a
                 // null string argument throws a NullReferenceException here, so none of the string
@@ -320,7 +319,7 @@ namespace VELVIRIO
                 Debug(MprmPara[39].Value.ToString());
                 // The text is parsed with the current culture's date rules and then re-sent in the
                 // "yyyy-MM-dd HH:mm:ss" form that MySQL reads without ambiguity. Text that cannot
-                // be parsed throws a FormatException, which escapes the catch.
+                // be parsed throws a FormatException, which the catch turns into false.
                 MprmPara[40] = new MySqlParameter("pFEC_EMIS", MySqlDbType.DateTime);
                 MprmPara[40].Direction = ParameterDirection.Input;
                 // Convert.ToDateTime returns DateTime.MinValue for a null string, so a null date
@@ -562,14 +561,14 @@ namespace VELVIRIO
                 Mcmd.ExecuteNonQuery();            // Ejecuta el SP
 
                 // Convert.ToInt32 turns a DBNull output into an InvalidCastException. The
-                // procedure must always set pNumcpe on success. That exception is not a
-                // MySqlException, so it escapes the catch after the insert has already run.
+                // procedure must always set pNumcpe on success. The catch then returns false
+                // after the insert has already run.
                 pNumcpeOut = Convert.ToInt32(Mcmd.Parameters["pNumcpe"].Value);
                 // The assigned number is logged before cleanup, so the log shows which document
                 // number the database produced for this call.
                 Debug(pNumcpeOut.ToString());
                 // The connection is closed and disposed only on this success path and in the
-                // MySqlException handler. The order is to close first, then dispose.
+                // exception handler. The order is to close first, then dispose.
                 Mcnn.Close();
                 Mcnn.Dispose();   // Libera la memoria utilizada por el objeto en el Garbage Collector
                 Mcmd.Dispose();   // Libera la memoria utilizada por el objeto en el Garbage Collector
@@ -579,7 +578,7 @@ namespace VELVIRIO
                 // read. pNumcpeOut is meaningful only when true is returned.
                 result = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 // The exception is logged both before and after cleanup, so the same text appears
                 // twice in the log for one failure.

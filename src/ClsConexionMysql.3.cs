@@ -75,10 +75,10 @@ namespace VELVIRIO {
                 parameters[12] = new MySqlParameter("pMNT_ISC_ITEM", MySqlDbType.Decimal);
                 ((DbParameter)parameters[12]).Direction = ParameterDirection.Input;
                 ((DbParameter)parameters[12]).Value = (object)pMNT_ISC_ITEM;
-                parameters[13] = new MySqlParameter("pNUM_CPE", MySqlDbType.Int16, 11);
+                parameters[13] = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 ((DbParameter)parameters[13]).Direction = ParameterDirection.Input;
                 ((DbParameter)parameters[13]).Value = (object)pNUM_CPE;
-                parameters[14] = new MySqlParameter("pFK_CPE_INTERMEDIA", MySqlDbType.Int16, 11);
+                parameters[14] = new MySqlParameter("pFK_CPE_INTERMEDIA", MySqlDbType.Int32, 11);
                 ((DbParameter)parameters[14]).Direction = ParameterDirection.Input;
                 ((DbParameter)parameters[14]).Value = (object)pFK_CPE_INTERMEDIA;
                 parameters[15] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar, 2);
@@ -172,6 +172,9 @@ namespace VELVIRIO {
                 mySqlCommand = (MySqlCommand)null;
                 flag = true;
             } catch (Exception) {
+                ((DbConnection)mySqlConnection).Close();
+                mySqlConnection.Dispose();
+                mySqlCommand.Dispose();
                 flag = false;
             }
             return flag;
@@ -318,7 +321,7 @@ namespace VELVIRIO {
                 mySqlCommand.Dispose();
                 mySqlConnection = (MySqlConnection)null;
                 mySqlCommand = (MySqlCommand)null;
-            } catch (MySqlException ex) {
+            } catch (Exception ex) {
                 ((DbConnection)mySqlConnection).Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();

@@ -13,9 +13,8 @@ namespace VELVIRIO
         /// <summary>
         /// Inserts one withholding receipt header through the stored procedure named by pNombreSP
         /// and, on success, writes the document number the procedure returns into pNumcpeOut.
-        /// Returns true only when the call completes; a MySqlException is logged and yields false,
-        /// while any other exception (bad number or date text, a null argument) propagates to the
-        /// caller.
+        /// Returns true only when the call completes; any exception (a database error, bad number
+        /// or date text, a null argument) is logged and yields false.
         /// </summary>
         public bool EjecutarConsulta_SP_INSERTARCABECERA_RETENCION(string pNUM_CPE_RETENCION, string pCOD_TIP_CPE, string pCOD_MND, string pCOD_ESTADO_DOC, string pCOD_ESTADO_SUNAT, string pCOD_CLIENTE_EMIS, string pNUM_RUC_EMIS, string pNOM_RZN_SOC_EMIS, string pCOD_TIP_NIF_EMIS, string pCOD_UBI_EMIS, string pTXT_DMCL_FISC_EMIS, string pTXT_URB_EMIS, string pTXT_PROV_EMIS, string pTXT_DPTO_EMIS, string pTXT_DISTR_EMIS, string pCOD_PAIS_EMIS, string pTXT_SERIE, string pTXT_CORRELATIVO, string pCOD_TIP_ESCENARIO, string pNUM_IDEN_PROV, string pCOD_TIP_NIF_PROV, string pNOM_RZN_SOC_PROV, string pCOD_UBI_PROV, string pTXT_DMCL_FISC_PROV, string pTXT_URB_PROV, string pTXT_PROV_PROV, string pTXT_DPTO_PROV, string pTXT_DISTR_PROV, string pCOD_PAIS_PROV, string pTXT_TASA_RETENCION, decimal pTXT_PERCENT_TASA, string pTXT_OBSERVACIONES, string pFLAG_ENVIO_AUTOMATICO, decimal pMNT_TOT_RETENIDO, decimal pMNT_TOT_PAGADO, string pFEC_EMIS, string pFEC_RECP_DOC1, string pTXT_CORREO_PROVEEDOR, ref int pNumcpeOut,string pNombreSP)
         {
@@ -39,8 +38,7 @@ namespace VELVIRIO
                 pr[0] = new MySqlParameter("pNUM_CPE_RETENCION", MySqlDbType.Int32, 11);
                 pr[0].Direction = ParameterDirection.Input;
                 // pNUM_CPE_RETENCION must be numeric text in Int32 range; Int32.Parse throws
-                // FormatException or OverflowException, which the MySqlException handler does not
-                // catch.
+                // FormatException or OverflowException, which the handler turns into false.
                 pr[0].Value = System.Int32.Parse(pNUM_CPE_RETENCION);
                 // Debug calls ToString on each value, so a null string argument at any logged
                 // position throws NullReferenceException before the procedure runs.
@@ -233,7 +231,7 @@ namespace VELVIRIO
                 oComand.Parameters.AddRange(pr);
                 oComand.ExecuteNonQuery();
                 // Convert.ToInt32 on a DBNull output (the procedure never assigned pNumcpe) throws
-                // InvalidCastException, which escapes the MySqlException handler.
+                // InvalidCastException, which the handler turns into false.
                 pNumcpeOut = Convert.ToInt32(oComand.Parameters["pNumcpe"].Value);
                 Debug(pNumcpeOut.ToString());
                 cnn.Close();
@@ -244,7 +242,7 @@ namespace VELVIRIO
                 oComand = null;
                 BlnResult = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 Debug(ex.ToString());
                 // If the exception came from Open, Close on an unopened connection is harmless;
@@ -266,7 +264,7 @@ namespace VELVIRIO
         /// <summary>
         /// Inserts one detail line of a withholding receipt through the procedure named by
         /// pNombreSP. pNUM_CPE is expected to be the number returned by the header insert, so the
-        /// header must be saved first. Returns false on MySqlException without logging it; other
+        /// header must be saved first. Returns false on MySqlException, which is logged; other
         /// exceptions propagate.
         /// </summary>
         public bool EjecutarConsulta_SP_INSERTAR_DET_RETENCION(int pNUM_LIN_ITEM, string pCOD_TIP_CPE, string pSERIE_REL, string pCORRELATIVO_REL, string pFEC_EMIS_REL, string pCOD_MND, decimal pMNT_TOTAL_REL, decimal pTIPO_CAMBIO, string pFEC_TIPO_CAMBIO, decimal pMNT_SIN_RETENCION, string pNUM_PAGO, string pFECHA_PAGO, decimal pMNT_RETENIDO, decimal pMNT_TOT_NETO_PAGADO, string pFEC_RETENCION, int pNUM_CPE, int pFK_CPE_INTERMEDIA,string pCOD_CLIENTE_EMIS, string pNombreSP)
@@ -380,8 +378,9 @@ namespace VELVIRIO
                 oComand = null;
                 BlnResult = true;
             }
-            catch (MySqlException )
+            catch (MySqlException ex)
             {
+                Debug(ex.ToString());
                 cnn.Close();
                 cnn.Dispose();
                 oComand.Dispose();
@@ -438,8 +437,9 @@ namespace VELVIRIO
                 oComand = null;
                 BlnResult = true;
             }
-            catch (MySqlException )
+            catch (MySqlException ex)
             {
+                Debug(ex.ToString());
                 cnn.Close();
                 cnn.Dispose();
                 oComand.Dispose();

@@ -42,8 +42,7 @@ namespace VELVIRIO
                 command.CommandText = lNombreSp;
                 command.CommandType = CommandType.StoredProcedure;
                 // int.Parse throws FormatException or OverflowException on a non-numeric, empty or
-                // out-of-range number; that is not a MySqlException, so it escapes this method
-                // instead of returning false.
+                // out-of-range number; the catch below then returns false.
                 command.Parameters.AddWithValue("pNUM_CPE", int.Parse(pNumCpe));
                 command.Parameters.AddWithValue("pCOD_TIP_CPE", pTipCpe);
                 MySqlDataAdapter adapter = new MySqlDataAdapter();
@@ -57,7 +56,7 @@ namespace VELVIRIO
                 lResultado = true;
             }
 
-            catch (MySqlException ex)
+            catch (System.Exception ex)
             {
                 lObjConexion.Close();
                 lObjConexion.Dispose();

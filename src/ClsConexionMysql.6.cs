@@ -89,7 +89,7 @@ namespace VELVIRIO
                 // parameter names, since a stored-procedure call binds by name. The last entry,
                 // index 98, is the output parameter and is later read back by the name "pNumcpe".
                 MySqlParameter[] parameters ={
-                        new MySqlParameter("pNUM_CPE", MySqlDbType.Int16, 11),
+                        new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11),
                         new MySqlParameter("pCOD_TIP_CPE", MySqlDbType.VarChar, 2),
                         new MySqlParameter("pCOD_MND", MySqlDbType.VarChar, 3),
                         new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2),
@@ -193,9 +193,8 @@ namespace VELVIRIO
 
                 parameters[0].Direction = ParameterDirection.Input;
                 // int.Parse throws FormatException for a non-numeric string and
-                // ArgumentNullException for null. Neither is a MySqlException, so such input ends
-                // the method with an exception rather than a false result. Example: "125" becomes
-                // 125.
+                // ArgumentNullException for null; the handler turns either into a false result.
+                // Example: "125" becomes 125.
                 parameters[0].Value = int.Parse(pNUM_CPE_INTERMEDIA);
                 // Every input is written to the debug log as it is assigned. The log therefore
                 // holds customer names, addresses and email addresses in plain text.
@@ -621,7 +620,7 @@ namespace VELVIRIO
                 cmd.ExecuteNonQuery();
                 // The output value is looked up by name, not by index. If the procedure leaves it
                 // unset, the value is DBNull and Convert.ToInt32 throws InvalidCastException,
-                // which the MySqlException handler does not catch.
+                // which the handler turns into false.
                 pNumcpeOut = Convert.ToInt32(cmd.Parameters["pNumcpe"].Value);
                 Debug(pNumcpeOut.ToString());
 
@@ -639,11 +638,11 @@ namespace VELVIRIO
                 wblnResult = true;
 
             }
-            catch (MySqlException mysqlex)
+            catch (Exception mysqlex)
             {
-                // Only MySqlException is handled: failures from opening the connection, running
-                // the procedure or the timeout. The handler releases the resources and reports
-                // false, and pNumcpeOut keeps its earlier value.
+                // Any failure is handled: opening the connection, parsing or logging a value,
+                // running the procedure or the timeout. The handler releases the resources and
+                // reports false, and pNumcpeOut keeps its earlier value.
                 Debug(mysqlex.ToString());
                 con.Close();
                 con.Dispose();

@@ -91,11 +91,11 @@ namespace VELVIRIO
                 Parametros[12].Direction = ParameterDirection.Input;
                 Parametros[12].Value = pMNT_ISC_ITEM;
 
-                Parametros[13] = new MySqlParameter("pNUM_CPE", MySqlDbType.Int16, 11);
+                Parametros[13] = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 Parametros[13].Direction = ParameterDirection.Input;
                 Parametros[13].Value = pNUM_CPE;
 
-                Parametros[14] = new MySqlParameter("pFK_CPE_INTERMEDIA", MySqlDbType.Int16, 11);
+                Parametros[14] = new MySqlParameter("pFK_CPE_INTERMEDIA", MySqlDbType.Int32, 11);
                 Parametros[14].Direction = ParameterDirection.Input;
                 Parametros[14].Value = pFK_CPE_INTERMEDIA;
 
@@ -293,8 +293,7 @@ namespace VELVIRIO
                 Parametros[2] = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32);
                 Parametros[2].Direction = ParameterDirection.Input;
                 // int.Parse throws FormatException or OverflowException on a non-numeric or
-                // out-of-range string, and the catch below only handles MySqlException, so those
-                // exceptions reach the caller instead of producing false.
+                // out-of-range string, which the catch below turns into false.
                 Parametros[2].Value = int.Parse(pNUM_CPE);
 
                 Parametros[3] = new MySqlParameter("pFK_NUM_CPE", MySqlDbType.Int32);
@@ -329,7 +328,7 @@ namespace VELVIRIO
 
                 Resultado = true;
             }
-            catch (MySqlException)
+            catch (Exception)
             {
                 cn.Close();
 

@@ -356,7 +356,7 @@ namespace VELVIRIO
                             oCMDInsertRet.Parameters.AddWithValue("pNUM_CPE", lcabeceraWS[i].NUM_CPE);
                             oCMDInsertRet.ExecuteNonQuery();
                         }
-                        catch (Exception) { }
+                        catch (Exception) { throw; }
                     }
                 }
 

@@ -138,6 +138,10 @@ namespace VELVIRIO.Tests
             fallido.COD_CLIENTE_EMIS = null;
             Assert.False(da.ObjInsertarCabecera_Intermedia_Portal_UBL_2_1_DA(new List<WS_FAC_CABECERA_INTER_BE> { CabeceraWS(otro, 82, "00000082"), fallido }, DetallesWS(otro, 82, 83), null, null));
             Assert.Equal(0, CabecerasDe(otro).Rows.Count);
+            var sinRetencion = CabeceraWS(otro, 85, "00000085");
+            sinRetencion.RETENCION_CODIGO = "62"; sinRetencion.RETENCION_FACTOR = "0,03";
+            Assert.False(da.ObjInsertarCabecera_Intermedia_Portal_UBL_2_1_DA(new List<WS_FAC_CABECERA_INTER_BE> { sinRetencion }, DetallesWS(otro, 85), null, null));
+            Assert.Equal(0, CabecerasDe(otro).Rows.Count);
         }
 
         [Fact]
@@ -181,6 +185,10 @@ namespace VELVIRIO.Tests
             var fallido = CabeceraFacturador(otro, "93");
             fallido.COD_CLIENTE_EMIS = null;
             Assert.False(da.ObjInsertarCabeceraDetalle_Facturador_Portal_DA(new List<FAC_CABECERA_INTER> { CabeceraFacturador(otro, "92"), fallido }, new List<FAC_DET_CABECERA_INTER>(), null, null));
+            Assert.Equal(0, CabecerasDe(otro).Rows.Count);
+            var sinRetencion = CabeceraFacturador(otro, "94");
+            sinRetencion.RETENCION_CODIGO = "62"; sinRetencion.RETENCION_FACTOR = "0,03";
+            Assert.False(da.ObjInsertarCabeceraDetalle_Facturador_Portal_DA(new List<FAC_CABECERA_INTER> { sinRetencion }, new List<FAC_DET_CABECERA_INTER>(), null, null));
             Assert.Equal(0, CabecerasDe(otro).Rows.Count);
         }
 
