@@ -49,6 +49,7 @@ namespace VELVIRIO
             }
             catch (Exception ex)
             {
+                _log.Error(ex);
                 conn.Close();
                 conn.Dispose();
                 cmd.Dispose();
@@ -159,10 +160,10 @@ namespace VELVIRIO
                 cmd.Connection = conn;
                 //Agregamos los parametros
                 for (int i = 0; i<nombreParametro.Length; i++) {
-                    // Names and values are turned into strings, so every parameter reaches the
-                    // procedure as text. A null entry, or a value array shorter than the name
-                    // array, throws here and the method returns false.
-                    cmd.Parameters.AddWithValue(nombreParametro[i].ToString(), valorParametro[i].ToString());
+                    // Names are turned into strings; values keep their own types, and a null value
+                    // is sent as NULL. A null name, or a value array shorter than the name array,
+                    // throws here and the method returns false.
+                    cmd.Parameters.AddWithValue(nombreParametro[i].ToString(), valorParametro[i]);
                 }
               
                 dr = cmd.ExecuteReader();
@@ -216,7 +217,7 @@ namespace VELVIRIO
                 for (int i = 0; i < paramName.Length; i++)
                 {
                     // Adding an empty string lets a null name become an empty parameter name
-                    // instead of throwing. Values keep their own types, unlike
+                    // instead of throwing. Values keep their own types, as in
                     // EjecutarSpConParametros.
                     cmd.Parameters.AddWithValue(paramName[i] + "", paramValue[i]);
                 }
@@ -282,7 +283,7 @@ namespace VELVIRIO
                 cmd = null;
                 bIsoOK = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 conn.Close();
                 conn.Dispose();
@@ -330,7 +331,7 @@ namespace VELVIRIO
                 cmd = null;
                 bIsoOK = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 conn.Close();
                 conn.Dispose();
@@ -378,7 +379,7 @@ namespace VELVIRIO
                 conn = null;
                 cmd = null;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 conn.Close();
                 conn.Dispose();
@@ -389,9 +390,8 @@ namespace VELVIRIO
                 dr = null;
             }
             // Reads CANT_BAJAS from the first row. If the procedure returns no rows, or the query
-            // failed and left the table empty, indexing row 0 throws to the caller instead of
-            // returning 0.
-            return Convert.ToInt32(oDT.Rows[0]["CANT_BAJAS"]);
+            // failed and left the table empty, the count is 0.
+            return oDT.Rows.Count > 0 ? Convert.ToInt32(oDT.Rows[0]["CANT_BAJAS"]) : 0;
         }
     }
 }

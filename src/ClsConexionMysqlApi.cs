@@ -273,6 +273,7 @@ namespace VELVIRIO
             catch (Exception ex)
             {
                 ex.ToString();
+                retorno = null;
             }
             finally
             {

@@ -306,6 +306,7 @@ namespace VELVIRIO.Tests
             Assert.Equal(baja, t.Rows.Cast<DataRow>().Single()["NUM_CPE"]);
             Assert.True(new ClsConexionMysql().EjecutarConsultaSPBolNotasBaja(cli.ToString(), ref t, "SP_OBTENER_PENDIENTE_TODOS_COM_BAJA"));
             Assert.Single(t.Rows);
+            Assert.Equal(0, new ClsConexionMysql().EjecutarConsultaSPBajasBolNotasPorResumen(Db.NuevoCliente().ToString(), Hoy, "SP_FILTRO_RESUMENES_Y_BAJAS"));
 
             Assert.True(da.ObtenerCabecera_ComunicacionBajaDA(ref t, "01", Hoy, Hoy, cli.ToString()));
             Assert.Equal("", t.Rows.Cast<DataRow>().Single()["VALID"]);
