@@ -11,8 +11,8 @@ namespace VELVIRIO
     public class ClsConexionSqlServer
     {
         /// <summary>
-        /// Returns the loaded rows, or an empty table on any exception, because all exceptions are
-        /// swallowed; an empty result and a failure cannot be told apart.
+        /// Returns the loaded rows. Any exception is rethrown once the connection is released, so an
+        /// empty result and a failure can be told apart.
         /// </summary>
         public DataTable EjecutaConsulta(string sConsulta)
         {
@@ -54,18 +54,18 @@ namespace VELVIRIO
                 connection = null;
                 command = null;
                 dr = null;
+                throw;
             }
             return table;
         }
 
         /// <summary>
-        /// Returns the affected row count from ExecuteNonQuery. Returns 0 on any exception and also
-        /// when no rows change. It connects with a different connection string from
-        /// EjecutaConsulta.
+        /// Returns the affected row count from ExecuteNonQuery. Any exception is rethrown once the
+        /// connection is released. It connects with the same setting as EjecutaConsulta.
         /// </summary>
         public int EjecutaComando(string sComando)
         {
-            string connectionString = "server=localhost;Initial Catalog=db_desarrollo; User=sa; Password = YOUR_PASSWORD;";
+            string connectionString = System.Configuration.ConfigurationManager.AppSettings["ConexionSqlServer"];
             int resultado = 0;
 
             SqlCommand command = new SqlCommand();
@@ -98,6 +98,7 @@ namespace VELVIRIO
                 command.Dispose();
                 connection = null;
                 command = null;
+                throw;
             }
 
             return resultado;

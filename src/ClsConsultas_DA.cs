@@ -1,4 +1,7 @@
+using System;
 using System.Data;
+using System.Globalization;
+using Humanizer;
 
 namespace VELVIRIO
 {
@@ -12,11 +15,13 @@ namespace VELVIRIO
             if (pUltimoRegistro == "")
             {
                 oData = ObjConex.EjecutaConsulta(qy.ObjQueryConsultaSql2());
+                MontoEnLetras(oData);
                 return bRpta;
             }
             else
             {
                 oData = ObjConex.EjecutaConsulta(qy.ObjQueryConsultaSql(pUltimoRegistro));
+                MontoEnLetras(oData);
                 return bRpta;
             }
         }
@@ -35,6 +40,24 @@ namespace VELVIRIO
             {
                 oData = ObjConex.EjecutaConsulta(qy.ObjQueryConsultaDetalleCabeceraSql(pUltimoRegistro));
                 return bRpta;
+            }
+        }
+
+        /// <summary>
+        /// Writes each voucher's TOTAL_SOL in words into DESC_ADIC_SUNAT, for example 118.00 as
+        /// "SON CIENTO DIECIOCHO CON 00 / 100 SOLES".
+        /// </summary>
+        private static void MontoEnLetras(DataTable oData)
+        {
+            if (!oData.Columns.Contains("DESC_ADIC_SUNAT")) return;
+            oData.Columns["DESC_ADIC_SUNAT"].ReadOnly = false;
+            oData.Columns["DESC_ADIC_SUNAT"].MaxLength = -1;
+            foreach (DataRow fila in oData.Rows)
+            {
+                decimal total = Convert.ToDecimal(fila["TOTAL_SOL"], CultureInfo.InvariantCulture);
+                long soles = (long)Math.Truncate(total);
+                fila["DESC_ADIC_SUNAT"] = "SON " + soles.ToWords(new CultureInfo("es")).ToUpperInvariant() + " CON " +
+                    ((int)((total - soles) * 100)).ToString("00") + " / 100 SOLES";
             }
         }
     }

@@ -17,8 +17,9 @@ namespace VELVIRIO.Tests
             var sql = new ClsConexionSqlServer();
             Assert.Equal(1, sql.EjecutaComando($"INSERT INTO MAE_MONEDA VALUES ('{cod}', 'SOLES')"));
             Assert.Equal(1, sql.EjecutaComando($"UPDATE MAE_MONEDA SET DES_MONEDA = 'NUEVOS SOLES' WHERE COD_MONEDA = '{cod}'"));
-            Assert.Equal("NUEVOS SOLES", Db.Scalar($"SELECT DES_MONEDA FROM MAE_MONEDA WHERE COD_MONEDA = '{cod}'", Contable("db_desarrollo")));
-            Assert.Equal(0, sql.EjecutaComando("UPDATE NO_EXISTE SET X = 1"));
+            Assert.Equal("NUEVOS SOLES", sql.EjecutaConsulta($"SELECT DES_MONEDA FROM MAE_MONEDA WHERE COD_MONEDA = '{cod}'").Rows[0]["DES_MONEDA"]);
+            Assert.ThrowsAny<Exception>(() => sql.EjecutaComando("UPDATE NO_EXISTE SET X = 1"));
+            Assert.ThrowsAny<Exception>(() => sql.EjecutaConsulta("SELECT X FROM NO_EXISTE"));
         }
 
         [Fact]
@@ -42,7 +43,9 @@ namespace VELVIRIO.Tests
             sqlServer.ObjConsultasDetalle_Cab_DA(ref items, "");
             Assert.Equal(new[] { "1", "2", "3" }, vouchers.Rows.Cast<DataRow>().Select(r => r["NUM_VOUCHER"].ToString()));
             Assert.Equal("CLIENTE UNO", vouchers.Rows[0]["RAZON_SOCIAL2"]);
+            Assert.Equal("SON CIENTO DIECIOCHO CON 00 / 100 SOLES", vouchers.Rows[0]["DESC_ADIC_SUNAT"]);
             Assert.Equal(6, items.Rows.Count);
+            Assert.Equal(9m, Convert.ToDecimal(items.Rows[0]["MONTO_IGV_TOTAL_ITEM"], System.Globalization.CultureInfo.InvariantCulture));
 
             decimal Dec(object valor) => Convert.ToDecimal(valor, System.Globalization.CultureInfo.InvariantCulture);
             var cultura = System.Globalization.CultureInfo.CurrentCulture;

@@ -1,6 +1,6 @@
 -- Stand-in for the accounting system's SQL Server (see Program.cs): the tables that
--- ClsQuerys_SQLSERVER reads, in the two catalogs that ClsConexionSqlServer names.
--- BD_QUABEFEN_FAC is read by EjecutaConsulta; db_desarrollo is the catalog of EjecutaComando.
+-- ClsQuerys_SQLSERVER reads, in the catalog BD_QUABEFEN_FAC of the ConexionSqlServer setting,
+-- which both EjecutaConsulta and EjecutaComando use.
 
 DROP DATABASE IF EXISTS BD_QUABEFEN_FAC;
 CREATE DATABASE BD_QUABEFEN_FAC CHARACTER SET utf8mb4;
@@ -64,12 +64,3 @@ CREATE TABLE VOUCHER_ITEM (
   COD_PRODUCTO VARCHAR(20),
   PRIMARY KEY (NUM_VOUCHER, ANNO_PROCESO, MES_PROCESO, NUM_ITEM)
 ) ENGINE=InnoDB;
-
-DROP DATABASE IF EXISTS db_desarrollo;
-CREATE DATABASE db_desarrollo CHARACTER SET utf8mb4;
-CREATE TABLE db_desarrollo.MAE_EMPRESA LIKE BD_QUABEFEN_FAC.MAE_EMPRESA;
-CREATE TABLE db_desarrollo.MAE_MONEDA LIKE BD_QUABEFEN_FAC.MAE_MONEDA;
-CREATE TABLE db_desarrollo.MAE_AUXILIAR LIKE BD_QUABEFEN_FAC.MAE_AUXILIAR;
-CREATE TABLE db_desarrollo.MAE_PRODUCTO LIKE BD_QUABEFEN_FAC.MAE_PRODUCTO;
-CREATE TABLE db_desarrollo.VOUCHER LIKE BD_QUABEFEN_FAC.VOUCHER;
-CREATE TABLE db_desarrollo.VOUCHER_ITEM LIKE BD_QUABEFEN_FAC.VOUCHER_ITEM;
