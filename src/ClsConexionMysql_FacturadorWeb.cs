@@ -222,8 +222,7 @@ namespace VELVIRIO
         /// <summary>
         /// Same update as Ejecutar_SP_Actualizar_Resp_Sunat but with 12 parameters: there is no
         /// mail flag and no document type. Here int.Parse runs without a fallback, so a non-numeric
-        /// document number or client code throws FormatException past the MySqlException handler
-        /// instead of returning false.
+        /// document number or client code makes the call return false.
         /// </summary>
         public bool Ejecutar_SP_Actualizar_Resp_Sunat_Retencion(ref DataTable oDT, string tipoCpe
            , string fecha_envio_sunat
@@ -305,7 +304,7 @@ namespace VELVIRIO
                 mysqlCommand = (MySqlCommand)null;
                 flag = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 connection.Close();
                 connection.Dispose();
@@ -320,8 +319,8 @@ namespace VELVIRIO
         }
 
         /// <summary>
-        /// Loads headers for one issuing client. pcodCli must parse as an int; otherwise
-        /// FormatException reaches the caller because only MySqlException is caught.
+        /// Loads headers for one issuing client. pcodCli must parse as an int; otherwise the call
+        /// returns false.
         /// </summary>
         public bool EjecutarConsulta_SP_CARGAR_CABECERA(string pcodCli, ref DataTable oDT, string pNombreSP)
         {
@@ -356,7 +355,7 @@ namespace VELVIRIO
                 mysqlCommand = (MySqlCommand)null;
                 flag = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 connection.Close();
                 connection.Dispose();
@@ -411,7 +410,7 @@ namespace VELVIRIO
                 mysqlCommand = (MySqlCommand)null;
                 flag = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 connection.Close();
                 connection.Dispose();
@@ -426,8 +425,8 @@ namespace VELVIRIO
         }
 
         /// <summary>
-        /// Loads general data for one document number; pNUM_CPE must parse as an int or
-        /// FormatException reaches the caller.
+        /// Loads general data for one document number; pNUM_CPE must parse as an int or the call
+        /// returns false.
         /// </summary>
         public bool EjecutarConsulta_SP_CargarDatosGen(string pNUM_CPE, ref DataTable oDT, string pNombreSP)
         {
@@ -461,7 +460,7 @@ namespace VELVIRIO
                 mysqlCommand = (MySqlCommand)null;
                 flag = true;
             }
-            catch (MySqlException ex)
+            catch (Exception ex)
             {
                 connection.Close();
                 connection.Dispose();
