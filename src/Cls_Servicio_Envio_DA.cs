@@ -15,8 +15,7 @@ namespace VELVIRIO
     {
         #region CPE
         /// <summary>
-        /// oData is replaced by the query result. The returned bool is never set to true in this
-        /// method.
+        /// oData is replaced by the query result. Returns true once the query has run.
         /// </summary>
         public bool ObtenerReintentosEnvioDA(ref DataTable oData, string cliente)
         {
@@ -26,6 +25,7 @@ namespace VELVIRIO
                 ClsConexionMysql ocnn = new ClsConexionMysql();
                 ClsQuerys oClsquerys = new ClsQuerys();
                 oData = ocnn.EjecutarConsulta(oClsquerys.ObtenerReintentosEnvio(cliente));
+                resultado = true;
             }
             catch
             {
@@ -45,6 +45,7 @@ namespace VELVIRIO
                 ClsConexionMysql ocnn = new ClsConexionMysql();
                 ClsQuerys oClsquerys = new ClsQuerys();
                 oData = ocnn.EjecutarConsulta(oClsquerys.ObtenerReintentosEnvioGuiaRemision(cliente));
+                resultado = true;
             }
             catch
             {
@@ -69,6 +70,7 @@ namespace VELVIRIO
                 ClsQuerys oClsquerys = new ClsQuerys();
                 oData = new DataTable();
                 oData = ocnn.EjecutarConsulta(oClsquerys.ObtenerReintentosRETEnvio(cliente));
+                resultado = true;
             }
             catch (Exception ex)
             {
