@@ -49,7 +49,6 @@ namespace VELVIRIO
         /// </summary>
         private static void MontoEnLetras(DataTable oData)
         {
-            if (!oData.Columns.Contains("DESC_ADIC_SUNAT")) return;
             oData.Columns["DESC_ADIC_SUNAT"].ReadOnly = false;
             oData.Columns["DESC_ADIC_SUNAT"].MaxLength = -1;
             foreach (DataRow fila in oData.Rows)
