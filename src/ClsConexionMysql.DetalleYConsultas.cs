@@ -4,7 +4,6 @@ using SEE_PRISATRO_BE;
 using System;
 using System.Configuration;
 using System.Data;
-using System.Data.Common;
 
 namespace VELVIRIO {
     public partial class ClsConexionMysql {
@@ -17,16 +16,16 @@ namespace VELVIRIO {
             bool flag = false;
             string empty1 = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
-            ((DbCommand)mySqlCommand).CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            mySqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = null;
             string empty2 = pNombreSP;
             MySqlConnection mySqlConnection = new MySqlConnection();
             try {
-                ((DbConnection)mySqlConnection).ConnectionString = empty1;
-                ((DbConnection)mySqlConnection).Open();
+                mySqlConnection.ConnectionString = empty1;
+                mySqlConnection.Open();
                 // Open throws when it cannot connect, so this branch returns false only if Open
                 // succeeded but the state still reads closed.
-                if (((DbConnection)mySqlConnection).State == ConnectionState.Closed)
+                if (mySqlConnection.State == ConnectionState.Closed)
                     return flag;
                 // The stored procedure binds these by name, so each name must match a procedure
                 // parameter. The array length must equal the number of parameters filled below, or
@@ -35,88 +34,88 @@ namespace VELVIRIO {
                 // The int argument is given an Int16 parameter type, so the range the procedure
                 // receives depends on that declared type, not on the C# int.
                 parameters[0] = new MySqlParameter("pNUM_LIN_ITEM", MySqlDbType.Int16, 11);
-                ((DbParameter)parameters[0]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[0]).Value = (object)pNUM_LIN_ITEM;
+                parameters[0].Direction = ParameterDirection.Input;
+                parameters[0].Value = pNUM_LIN_ITEM;
                 parameters[1] = new MySqlParameter("pCOD_UNID_ITEM", MySqlDbType.VarChar, 3);
-                ((DbParameter)parameters[1]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[1]).Value = (object)pCOD_UNID_ITEM;
+                parameters[1].Direction = ParameterDirection.Input;
+                parameters[1].Value = pCOD_UNID_ITEM;
                 parameters[2] = new MySqlParameter("pCANT_UNID_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[2]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[2]).Value = (object)pCANT_UNID_ITEM;
+                parameters[2].Direction = ParameterDirection.Input;
+                parameters[2].Value = pCANT_UNID_ITEM;
                 parameters[3] = new MySqlParameter("pVAL_VTA_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[3]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[3]).Value = (object)pVAL_VTA_ITEM;
+                parameters[3].Direction = ParameterDirection.Input;
+                parameters[3].Value = pVAL_VTA_ITEM;
                 parameters[4] = new MySqlParameter("pCOD_TIP_AFECT_IGV_ITEM", MySqlDbType.VarChar, 3);
-                ((DbParameter)parameters[4]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[4]).Value = (object)pCOD_TIP_AFECT_IGV_ITEM;
+                parameters[4].Direction = ParameterDirection.Input;
+                parameters[4].Value = pCOD_TIP_AFECT_IGV_ITEM;
                 parameters[5] = new MySqlParameter("pPRC_VTA_UNIT_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[5]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[5]).Value = (object)pPRC_VTA_UNIT_ITEM;
+                parameters[5].Direction = ParameterDirection.Input;
+                parameters[5].Value = pPRC_VTA_UNIT_ITEM;
                 parameters[6] = new MySqlParameter("pMNT_DSCTO_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[6]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[6]).Value = (object)pMNT_DSCTO_ITEM;
+                parameters[6].Direction = ParameterDirection.Input;
+                parameters[6].Value = pMNT_DSCTO_ITEM;
                 parameters[7] = new MySqlParameter("pMNT_IGV_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[7]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[7]).Value = (object)pMNT_IGV_ITEM;
+                parameters[7].Direction = ParameterDirection.Input;
+                parameters[7].Value = pMNT_IGV_ITEM;
                 // The sizes on VarChar parameters set the length sent for each text value.
                 // Changing them should follow the procedure's column definitions.
                 parameters[8] = new MySqlParameter("pTXT_DESCR_ITEM", MySqlDbType.VarChar, 120);
-                ((DbParameter)parameters[8]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[8]).Value = (object)pTXT_DESCR_ITEM;
+                parameters[8].Direction = ParameterDirection.Input;
+                parameters[8].Value = pTXT_DESCR_ITEM;
                 parameters[9] = new MySqlParameter("pCOD_ITEM", MySqlDbType.VarChar, 10);
-                ((DbParameter)parameters[9]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[9]).Value = (object)pCOD_ITEM;
+                parameters[9].Direction = ParameterDirection.Input;
+                parameters[9].Value = pCOD_ITEM;
                 parameters[10] = new MySqlParameter("pVAL_UNIT_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[10]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[10]).Value = (object)pVAL_UNIT_ITEM;
+                parameters[10].Direction = ParameterDirection.Input;
+                parameters[10].Value = pVAL_UNIT_ITEM;
                 parameters[11] = new MySqlParameter("pCOD_TIP_SIST_ISC", MySqlDbType.VarChar, 2);
-                ((DbParameter)parameters[11]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[11]).Value = (object)pCOD_TIP_SIST_ISC;
+                parameters[11].Direction = ParameterDirection.Input;
+                parameters[11].Value = pCOD_TIP_SIST_ISC;
                 parameters[12] = new MySqlParameter("pMNT_ISC_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[12]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[12]).Value = (object)pMNT_ISC_ITEM;
+                parameters[12].Direction = ParameterDirection.Input;
+                parameters[12].Value = pMNT_ISC_ITEM;
                 parameters[13] = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
-                ((DbParameter)parameters[13]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[13]).Value = (object)pNUM_CPE;
+                parameters[13].Direction = ParameterDirection.Input;
+                parameters[13].Value = pNUM_CPE;
                 parameters[14] = new MySqlParameter("pFK_CPE_INTERMEDIA", MySqlDbType.Int32, 11);
-                ((DbParameter)parameters[14]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[14]).Value = (object)pFK_CPE_INTERMEDIA;
+                parameters[14].Direction = ParameterDirection.Input;
+                parameters[14].Value = pFK_CPE_INTERMEDIA;
                 parameters[15] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar, 2);
-                ((DbParameter)parameters[15]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[15]).Value = (object)pCOD_CLIENTE_EMIS;
+                parameters[15].Direction = ParameterDirection.Input;
+                parameters[15].Value = pCOD_CLIENTE_EMIS;
                 parameters[16] = new MySqlParameter("pPORCENTAJE_ISC", MySqlDbType.VarChar, 10);
-                ((DbParameter)parameters[16]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[16]).Value = (object)pPORCENTAJE_ISC;
+                parameters[16].Direction = ParameterDirection.Input;
+                parameters[16].Value = pPORCENTAJE_ISC;
                 parameters[17] = new MySqlParameter("pDATO_EXTRA_1", MySqlDbType.VarChar, 300);
-                ((DbParameter)parameters[17]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[17]).Value = (object)pDATO_EXTRA_1;
+                parameters[17].Direction = ParameterDirection.Input;
+                parameters[17].Value = pDATO_EXTRA_1;
                 parameters[18] = new MySqlParameter("pDATO_EXTRA_2", MySqlDbType.VarChar, 300);
-                ((DbParameter)parameters[18]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[18]).Value = (object)pDATO_EXTRA_2;
+                parameters[18].Direction = ParameterDirection.Input;
+                parameters[18].Value = pDATO_EXTRA_2;
                 parameters[19] = new MySqlParameter("pIMPORTE_TOTAL_ITEM", MySqlDbType.Decimal);
-                ((DbParameter)parameters[19]).Direction = ParameterDirection.Input;
-                ((DbParameter)parameters[19]).Value = (object)pIMPORTE_TOTAL_ITEM;
+                parameters[19].Direction = ParameterDirection.Input;
+                parameters[19].Value = pIMPORTE_TOTAL_ITEM;
                 mySqlCommand.Connection = mySqlConnection;
-                ((DbCommand)mySqlCommand).CommandType = CommandType.StoredProcedure;
-                ((DbCommand)mySqlCommand).CommandText = empty2;
-                ((DbParameterCollection)mySqlCommand.Parameters).AddRange((Array)parameters);
-                ((DbCommand)mySqlCommand).ExecuteNonQuery();
-                ((DbConnection)mySqlConnection).Close();
+                mySqlCommand.CommandType = CommandType.StoredProcedure;
+                mySqlCommand.CommandText = empty2;
+                mySqlCommand.Parameters.AddRange(parameters);
+                mySqlCommand.ExecuteNonQuery();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
+                mySqlConnection = null;
+                mySqlCommand = null;
                 flag = true;
             } catch (MySqlException ex) {
-                ((DbConnection)mySqlConnection).Close();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
                 // This method never assigns the reader, so the null-conditional call always skips
                 // it here.
                 mySqlDataReader?.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                mySqlConnection = null;
+                mySqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -151,28 +150,28 @@ namespace VELVIRIO {
             MySqlCommand mySqlCommand = new MySqlCommand();
             MySqlConnection mySqlConnection = new MySqlConnection();
             try {
-                ((DbConnection)mySqlConnection).ConnectionString = empty;
-                ((DbConnection)mySqlConnection).Open();
+                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.Open();
                 // Unlike the other methods, a closed state here throws, and the catch below turns
                 // that into false.
-                if (((DbConnection)mySqlConnection).State == ConnectionState.Closed)
+                if (mySqlConnection.State == ConnectionState.Closed)
                     throw new InvalidOperationException("La conexión a BD esta cerrada.");
-                ((DbCommand)mySqlCommand).CommandText = sComando;
-                ((DbCommand)mySqlCommand).CommandType = CommandType.Text;
+                mySqlCommand.CommandText = sComando;
+                mySqlCommand.CommandType = CommandType.Text;
                 mySqlCommand.Connection = mySqlConnection;
                 // string.Concat turns each name object into a string, and a null name becomes an
                 // empty string. The names must use whatever prefix the command text uses.
                 for (int index = 0; index < paramName.Length; ++index)
                     mySqlCommand.Parameters.AddWithValue(string.Concat(paramName[index]), paramValue[index]);
-                ((DbCommand)mySqlCommand).ExecuteNonQuery();
-                ((DbConnection)mySqlConnection).Close();
+                mySqlCommand.ExecuteNonQuery();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
+                mySqlConnection = null;
+                mySqlCommand = null;
                 flag = true;
             } catch (Exception) {
-                ((DbConnection)mySqlConnection).Close();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
                 flag = false;
@@ -193,50 +192,50 @@ namespace VELVIRIO {
           string pNombreSP) {
             string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
-            ((DbCommand)mySqlCommand).CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            mySqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             // The table is created before the try block, so even the early return and the catch
             // path hand back this fresh table.
             oDT = new DataTable();
             try {
-                ((DbConnection)mySqlConnection).ConnectionString = empty;
-                ((DbConnection)mySqlConnection).Open();
+                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.Open();
                 string commandText = pNombreSP;
-                if (((DbConnection)mySqlConnection).State == ConnectionState.Closed)
+                if (mySqlConnection.State == ConnectionState.Closed)
                     return oDT;
-                ((DbCommand)mySqlCommand).CommandText = commandText;
-                ((DbCommand)mySqlCommand).CommandType = CommandType.StoredProcedure;
+                mySqlCommand.CommandText = commandText;
+                mySqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter mySqlParameter1 = new MySqlParameter("pCODCLIENTE", MySqlDbType.Int32);
-                ((DbParameter)mySqlParameter1).Direction = ParameterDirection.Input;
-                ((DbParameter)mySqlParameter1).Value = (object)pcodcliente;
+                mySqlParameter1.Direction = ParameterDirection.Input;
+                mySqlParameter1.Value = pcodcliente;
                 mySqlCommand.Parameters.Add(mySqlParameter1);
                 MySqlParameter mySqlParameter2 = new MySqlParameter("pUSUARIO", MySqlDbType.VarChar, 100);
-                ((DbParameter)mySqlParameter2).Direction = ParameterDirection.Input;
-                ((DbParameter)mySqlParameter2).Value = (object)vusuario;
+                mySqlParameter2.Direction = ParameterDirection.Input;
+                mySqlParameter2.Value = vusuario;
                 mySqlCommand.Parameters.Add(mySqlParameter2);
                 MySqlParameter mySqlParameter3 = new MySqlParameter("pPASSWORD", MySqlDbType.VarChar, 50);
-                ((DbParameter)mySqlParameter3).Direction = ParameterDirection.Input;
-                ((DbParameter)mySqlParameter3).Value = (object)ppasword;
+                mySqlParameter3.Direction = ParameterDirection.Input;
+                mySqlParameter3.Value = ppasword;
                 mySqlCommand.Parameters.Add(mySqlParameter3);
                 mySqlCommand.Connection = mySqlConnection;
                 // Load reads the reader through to the end, so the connection is closed only after
                 // every row is in the table.
                 mySqlDataReader = mySqlCommand.ExecuteReader();
-                ((DataTable)oDT).Load((IDataReader)mySqlDataReader);
-                ((DbConnection)mySqlConnection).Close();
+                oDT.Load(mySqlDataReader);
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
+                mySqlConnection = null;
+                mySqlCommand = null;
             } catch (MySqlException ex) {
-                ((DbConnection)mySqlConnection).Close();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                ((DbDataReader)mySqlDataReader)?.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                mySqlDataReader?.Dispose();
+                mySqlConnection = null;
+                mySqlCommand = null;
+                mySqlDataReader = null;
             }
             return oDT;
         }
@@ -249,33 +248,33 @@ namespace VELVIRIO {
         public DataTable EjecutarSPSinParametros(ref DataTable oDT, string pNombreSP) {
             string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
-            ((DbCommand)mySqlCommand).CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            mySqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             try {
-                ((DbConnection)mySqlConnection).ConnectionString = empty;
-                ((DbConnection)mySqlConnection).Open();
+                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.Open();
                 // On this early return, oDT comes back exactly as the caller passed it.
-                if (((DbConnection)mySqlConnection).State == ConnectionState.Closed)
+                if (mySqlConnection.State == ConnectionState.Closed)
                     return oDT;
-                ((DbCommand)mySqlCommand).CommandText = pNombreSP;
-                ((DbCommand)mySqlCommand).CommandType = CommandType.StoredProcedure;
+                mySqlCommand.CommandText = pNombreSP;
+                mySqlCommand.CommandType = CommandType.StoredProcedure;
                 mySqlCommand.Connection = mySqlConnection;
                 mySqlDataReader = mySqlCommand.ExecuteReader();
-                ((DataTable)oDT).Load((IDataReader)mySqlDataReader);
-                ((DbConnection)mySqlConnection).Close();
+                oDT.Load(mySqlDataReader);
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
+                mySqlConnection = null;
+                mySqlCommand = null;
             } catch (MySqlException ex) {
-                ((DbConnection)mySqlConnection).Close();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                ((DbDataReader)mySqlDataReader)?.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                mySqlDataReader?.Dispose();
+                mySqlConnection = null;
+                mySqlCommand = null;
+                mySqlDataReader = null;
             }
             return oDT;
         }
@@ -291,44 +290,44 @@ namespace VELVIRIO {
           string pNombreSP) {
             string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
-            ((DbCommand)mySqlCommand).CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            mySqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             oDT = new DataTable();
             try {
-                ((DbConnection)mySqlConnection).ConnectionString = empty;
-                ((DbConnection)mySqlConnection).Open();
+                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.Open();
                 string commandText = pNombreSP;
-                if (((DbConnection)mySqlConnection).State == ConnectionState.Closed)
+                if (mySqlConnection.State == ConnectionState.Closed)
                     return oDT;
-                ((DbCommand)mySqlCommand).CommandText = commandText;
-                ((DbCommand)mySqlCommand).CommandType = CommandType.StoredProcedure;
+                mySqlCommand.CommandText = commandText;
+                mySqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter mySqlParameter1 = new MySqlParameter("pFechaEmision", MySqlDbType.DateTime);
-                ((DbParameter)mySqlParameter1).Direction = ParameterDirection.Input;
-                ((DbParameter)mySqlParameter1).Value = (object)Convert.ToDateTime(fechaemision).ToString("yyyy-MM-dd HH:mm:ss");
+                mySqlParameter1.Direction = ParameterDirection.Input;
+                mySqlParameter1.Value = Convert.ToDateTime(fechaemision).ToString("yyyy-MM-dd HH:mm:ss");
                 mySqlCommand.Parameters.Add(mySqlParameter1);
                 // No size is given here, so the length of the client code is taken from the value
                 // itself.
                 MySqlParameter mySqlParameter2 = new MySqlParameter("pcodcliente", MySqlDbType.VarChar);
-                ((DbParameter)mySqlParameter2).Direction = ParameterDirection.Input;
-                ((DbParameter)mySqlParameter2).Value = (object)codcliente;
+                mySqlParameter2.Direction = ParameterDirection.Input;
+                mySqlParameter2.Value = codcliente;
                 mySqlCommand.Parameters.Add(mySqlParameter2);
                 mySqlCommand.Connection = mySqlConnection;
                 mySqlDataReader = mySqlCommand.ExecuteReader();
-                ((DataTable)oDT).Load((IDataReader)mySqlDataReader);
-                ((DbConnection)mySqlConnection).Close();
+                oDT.Load(mySqlDataReader);
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
+                mySqlConnection = null;
+                mySqlCommand = null;
             } catch (Exception ex) {
-                ((DbConnection)mySqlConnection).Close();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                ((DbDataReader)mySqlDataReader)?.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                mySqlDataReader?.Dispose();
+                mySqlConnection = null;
+                mySqlCommand = null;
+                mySqlDataReader = null;
             }
             return oDT;
         }
@@ -346,42 +345,42 @@ namespace VELVIRIO {
             bool flag = false;
             string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
-            ((DbCommand)mySqlCommand).CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            mySqlCommand.CommandTimeout = 100;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             oDT = new DataTable();
             try {
-                ((DbConnection)mySqlConnection).ConnectionString = empty;
-                ((DbConnection)mySqlConnection).Open();
+                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.Open();
                 string commandText = pNombreSP;
                 // This returns false while oDT already holds the new empty table, so callers
                 // should check the flag before reading rows.
-                if (((DbConnection)mySqlConnection).State == ConnectionState.Closed)
+                if (mySqlConnection.State == ConnectionState.Closed)
                     return flag;
-                ((DbCommand)mySqlCommand).CommandText = commandText;
-                ((DbCommand)mySqlCommand).CommandType = CommandType.StoredProcedure;
+                mySqlCommand.CommandText = commandText;
+                mySqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter mySqlParameter = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar);
-                ((DbParameter)mySqlParameter).Direction = ParameterDirection.Input;
-                ((DbParameter)mySqlParameter).Value = (object)pCOD_CLIENTE_EMIS;
+                mySqlParameter.Direction = ParameterDirection.Input;
+                mySqlParameter.Value = pCOD_CLIENTE_EMIS;
                 mySqlCommand.Parameters.Add(mySqlParameter);
                 mySqlCommand.Connection = mySqlConnection;
                 mySqlDataReader = mySqlCommand.ExecuteReader();
-                ((DataTable)oDT).Load((IDataReader)mySqlDataReader);
-                ((DbConnection)mySqlConnection).Close();
+                oDT.Load(mySqlDataReader);
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
+                mySqlConnection = null;
+                mySqlCommand = null;
                 // The flag is set only after Load and cleanup, so true means every row was read.
                 flag = true;
             } catch (MySqlException ex) {
-                ((DbConnection)mySqlConnection).Close();
+                mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                ((DbDataReader)mySqlDataReader)?.Dispose();
-                mySqlConnection = (MySqlConnection)null;
-                mySqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                mySqlDataReader?.Dispose();
+                mySqlConnection = null;
+                mySqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;

@@ -4,8 +4,6 @@ using System.Configuration;
 using System.Data;
 using MySql.Data.MySqlClient;
 using SEE_PRISATRO_BE;
-using System.Collections.Generic;
-using System.Data;
 
 namespace VELVIRIO
 {

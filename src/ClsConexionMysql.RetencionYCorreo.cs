@@ -34,7 +34,7 @@ namespace VELVIRIO
                 // return leaves the connection and command undisposed only in that unusual case.
                 if (cnn.State == System.Data.ConnectionState.Closed) return BlnResult;
 
-                MySqlParameter[] pr = new MySqlParameter[(39)];
+                MySqlParameter[] pr = new MySqlParameter[39];
                 pr[0] = new MySqlParameter("pNUM_CPE_RETENCION", MySqlDbType.Int32, 11);
                 pr[0].Direction = ParameterDirection.Input;
                 // pNUM_CPE_RETENCION must be numeric text in Int32 range; Int32.Parse throws
@@ -283,7 +283,7 @@ namespace VELVIRIO
                 cnn.Open();
                 if (cnn.State == System.Data.ConnectionState.Closed) return BlnResult;
 
-                MySqlParameter[] pr = new MySqlParameter[(18)];
+                MySqlParameter[] pr = new MySqlParameter[18];
                 pr[0] = new MySqlParameter("pNUM_LIN_ITEM", MySqlDbType.Int32, 11);
                 pr[0].Direction = ParameterDirection.Input;
                 pr[0].Value = pNUM_LIN_ITEM;

@@ -26,7 +26,7 @@ namespace VELVIRIO
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
             try
@@ -45,12 +45,12 @@ namespace VELVIRIO
                 mySqlDataReader = mysqlCommand.ExecuteReader();
                 // Load reads the reader to the end, so the connection can be closed right after
                 // without losing rows.
-                oDT.Load((IDataReader)mySqlDataReader);
+                oDT.Load(mySqlDataReader);
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (MySqlException ex)
@@ -59,9 +59,9 @@ namespace VELVIRIO
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -94,7 +94,7 @@ namespace VELVIRIO
             // Longer timeout than the other calls in this class: 500 seconds here against 100 or
             // 200 elsewhere.
             mysqlCommand.CommandTimeout = 500;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             string str = pNombreSP;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
@@ -112,44 +112,44 @@ namespace VELVIRIO
                 // they accept.
                 array[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
                 array[0].Direction = ParameterDirection.Input;
-                array[0].Value = (object)fecha_envio_sunat;
+                array[0].Value = fecha_envio_sunat;
 
                 array[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
                 array[1].Direction = ParameterDirection.Input;
-                array[1].Value = (object)ticket_recep;
+                array[1].Value = ticket_recep;
 
                 array[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
                 array[2].Direction = ParameterDirection.Input;
-                array[2].Value = (object)fecha_recp;
+                array[2].Value = fecha_recp;
 
                 array[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
                 array[3].Direction = ParameterDirection.Input;
-                array[3].Value = (object)fecha_gene_doc_sunat;
+                array[3].Value = fecha_gene_doc_sunat;
 
                 array[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
                 array[4].Direction = ParameterDirection.Input;
-                array[4].Value = (object)cod_resp_envio;
+                array[4].Value = cod_resp_envio;
 
                 array[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
                 array[5].Direction = ParameterDirection.Input;
-                array[5].Value = (object)cod_est_sunat;
+                array[5].Value = cod_est_sunat;
                 array[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
                 array[6].Direction = ParameterDirection.Input;
-                array[6].Value = (object)cod_est_doc;
+                array[6].Value = cod_est_doc;
                 array[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
                 array[7].Direction = ParameterDirection.Input;
-                array[7].Value = (object)flag_num_intentos;
+                array[7].Value = flag_num_intentos;
                 array[8] = new MySqlParameter("pFLAG_CORREO", MySqlDbType.VarChar, 1);
                 array[8].Direction = ParameterDirection.Input;
-                array[8].Value = (object)flag_correo;
+                array[8].Value = flag_correo;
                 array[9] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
                 array[9].Direction = ParameterDirection.Input;
-                array[9].Value = (object)fecha_recp_doc2;
+                array[9].Value = fecha_recp_doc2;
                 // Declared size 2 for the response text; the size passed here is the limit the
                 // provider may apply to the value.
                 array[10] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
                 array[10].Direction = ParameterDirection.Input;
-                array[10].Value = (object)txt_resp;
+                array[10].Value = txt_resp;
                 // Unlike the Retencion variant, a non-numeric document number, client code or
                 // document type does not fail the call: each falls back to 0 or an empty string.
                 // Because the parameter is created before int.Parse, the fallback assignment
@@ -160,21 +160,21 @@ namespace VELVIRIO
                     // and server to accept them.
                     array[11] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
                     array[11].Direction = ParameterDirection.Input;
-                    array[11].Value = (object)int.Parse(numcpe_inter);
+                    array[11].Value = int.Parse(numcpe_inter);
                 }
                 catch (Exception ex)
                 {
-                    array[11].Value = (object)0;
+                    array[11].Value = 0;
                 }
                 try
                 {
                     array[12] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
                     array[12].Direction = ParameterDirection.Input;
-                    array[12].Value = (object)int.Parse(codCli);
+                    array[12].Value = int.Parse(codCli);
                 }
                 catch (Exception ex)
                 {
-                    array[12].Value = (object)0;
+                    array[12].Value = 0;
                 }
                 try
                 {
@@ -183,11 +183,11 @@ namespace VELVIRIO
                     // an empty string.
                     array[13] = new MySqlParameter("pCOD_TIP_CPE", MySqlDbType.VarChar);
                     array[13].Direction = ParameterDirection.Input;
-                    array[13].Value = (object)int.Parse(tipoCpe);
+                    array[13].Value = int.Parse(tipoCpe);
                 }
                 catch (Exception ex)
                 {
-                    array[13].Value = (object)"";
+                    array[13].Value = "";
                 }
 
                 mysqlCommand.Connection = connection;
@@ -198,8 +198,8 @@ namespace VELVIRIO
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (MySqlException ex)
@@ -211,9 +211,9 @@ namespace VELVIRIO
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -244,7 +244,7 @@ namespace VELVIRIO
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             string str = pNombreSP;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
@@ -258,40 +258,40 @@ namespace VELVIRIO
 
                 array[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
                 array[0].Direction = ParameterDirection.Input;
-                array[0].Value = (object)fecha_envio_sunat;
+                array[0].Value = fecha_envio_sunat;
                 array[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
                 array[1].Direction = ParameterDirection.Input;
-                array[1].Value = (object)ticket_recep;
+                array[1].Value = ticket_recep;
                 array[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
                 array[2].Direction = ParameterDirection.Input;
-                array[2].Value = (object)fecha_recp;
+                array[2].Value = fecha_recp;
                 array[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
                 array[3].Direction = ParameterDirection.Input;
-                array[3].Value = (object)fecha_gene_doc_sunat;
+                array[3].Value = fecha_gene_doc_sunat;
                 array[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
                 array[4].Direction = ParameterDirection.Input;
-                array[4].Value = (object)cod_resp_envio;
+                array[4].Value = cod_resp_envio;
                 array[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
                 array[5].Direction = ParameterDirection.Input;
-                array[5].Value = (object)cod_est_sunat;
+                array[5].Value = cod_est_sunat;
                 array[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
                 array[6].Direction = ParameterDirection.Input;
-                array[6].Value = (object)cod_est_doc;
+                array[6].Value = cod_est_doc;
                 array[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
                 array[7].Direction = ParameterDirection.Input;
-                array[7].Value = (object)flag_num_intentos;
+                array[7].Value = flag_num_intentos;
                 array[8] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
                 array[8].Direction = ParameterDirection.Input;
-                array[8].Value = (object)fecha_recp_doc2;
+                array[8].Value = fecha_recp_doc2;
                 array[9] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
                 array[9].Direction = ParameterDirection.Input;
-                array[9].Value = (object)txt_resp;
+                array[9].Value = txt_resp;
                 array[10] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
                 array[10].Direction = ParameterDirection.Input;
-                array[10].Value = (object)int.Parse(numcpe_inter);
+                array[10].Value = int.Parse(numcpe_inter);
                 array[11] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
                 array[11].Direction = ParameterDirection.Input;
-                array[11].Value = (object)int.Parse(codCli);
+                array[11].Value = int.Parse(codCli);
                 mysqlCommand.Connection = connection;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 mysqlCommand.CommandText = str;
@@ -300,8 +300,8 @@ namespace VELVIRIO
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (Exception ex)
@@ -310,9 +310,9 @@ namespace VELVIRIO
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -328,7 +328,7 @@ namespace VELVIRIO
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 100;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
 
@@ -343,16 +343,16 @@ namespace VELVIRIO
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pcodCliente", MySqlDbType.Int16, 11);
                 sqlParameter.Direction = ParameterDirection.Input;
-                sqlParameter.Value = (object)int.Parse(pcodCli);
+                sqlParameter.Value = int.Parse(pcodCli);
                 mysqlCommand.Parameters.Add(sqlParameter);
                 mysqlCommand.Connection = connection;
                 mySqlDataReader = mysqlCommand.ExecuteReader();
-                oDT.Load((IDataReader)mySqlDataReader);
+                oDT.Load(mySqlDataReader);
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (Exception ex)
@@ -361,9 +361,9 @@ namespace VELVIRIO
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -380,7 +380,7 @@ namespace VELVIRIO
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 200;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
             try
@@ -395,19 +395,19 @@ namespace VELVIRIO
                 MySqlParameter sqlParameter1 = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 MySqlParameter sqlParameter2 = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar, 2);
                 sqlParameter1.Direction = ParameterDirection.Input;
-                sqlParameter1.Value = (object)int.Parse(pNUM_CPE);
+                sqlParameter1.Value = int.Parse(pNUM_CPE);
                 mysqlCommand.Parameters.Add(sqlParameter1);
                 sqlParameter2.Direction = ParameterDirection.Input;
-                sqlParameter2.Value = (object)pCOD_CLIENTE_EMIS;
+                sqlParameter2.Value = pCOD_CLIENTE_EMIS;
                 mysqlCommand.Parameters.Add(sqlParameter2);
                 mysqlCommand.Connection = connection;
                 mySqlDataReader = mysqlCommand.ExecuteReader();
-                oDT.Load((IDataReader)mySqlDataReader);
+                oDT.Load(mySqlDataReader);
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (Exception ex)
@@ -416,9 +416,9 @@ namespace VELVIRIO
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -434,7 +434,7 @@ namespace VELVIRIO
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 200;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
             try
@@ -448,16 +448,16 @@ namespace VELVIRIO
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 sqlParameter.Direction = ParameterDirection.Input;
-                sqlParameter.Value = (object)int.Parse(pNUM_CPE);
+                sqlParameter.Value = int.Parse(pNUM_CPE);
                 mysqlCommand.Parameters.Add(sqlParameter);
                 mysqlCommand.Connection = connection;
                 mySqlDataReader = mysqlCommand.ExecuteReader();
-                oDT.Load((IDataReader)mySqlDataReader);
+                oDT.Load(mySqlDataReader);
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (Exception ex)
@@ -466,9 +466,9 @@ namespace VELVIRIO
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -484,7 +484,7 @@ namespace VELVIRIO
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 200;
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection connection = new MySqlConnection();
             try
             {
@@ -497,27 +497,27 @@ namespace VELVIRIO
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 sqlParameter.Direction = ParameterDirection.Input;
-                sqlParameter.Value = (object)pNumCpe;
+                sqlParameter.Value = pNumCpe;
                 mysqlCommand.Parameters.Add(sqlParameter);
                 mysqlCommand.Connection = connection;
                 mysqlCommand.ExecuteNonQuery();
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (MySqlException ex)
             {
-                _log.Error((object)ex);
+                _log.Error(ex);
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
@@ -533,7 +533,7 @@ namespace VELVIRIO
             bool flag = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
-            MySqlDataReader mySqlDataReader = (MySqlDataReader)null;
+            MySqlDataReader mySqlDataReader = null;
             MySqlConnection connection = new MySqlConnection();
             try
             {
@@ -544,27 +544,27 @@ namespace VELVIRIO
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.VarChar);
                 sqlParameter.Direction = ParameterDirection.Input;
-                sqlParameter.Value = (object)pNumCpe;
+                sqlParameter.Value = pNumCpe;
                 mysqlCommand.Parameters.Add(sqlParameter);
                 mysqlCommand.Connection = connection;
                 mysqlCommand.ExecuteNonQuery();
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
+                connection = null;
+                mysqlCommand = null;
                 flag = true;
             }
             catch (MySqlException ex)
             {
-                _log.Error((object)ex);
+                _log.Error(ex);
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 if (mySqlDataReader != null) mySqlDataReader.Dispose();
-                connection = (MySqlConnection)null;
-                mysqlCommand = (MySqlCommand)null;
-                mySqlDataReader = (MySqlDataReader)null;
+                connection = null;
+                mysqlCommand = null;
+                mySqlDataReader = null;
                 flag = false;
             }
             return flag;
