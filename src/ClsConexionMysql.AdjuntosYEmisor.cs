@@ -20,7 +20,6 @@ namespace VELVIRIO
             // Throws NullReferenceException if the ConexionMysql app setting is missing, before
             // the try block.
             string lConexion = System.Configuration.ConfigurationManager.AppSettings["ConexionMysql"].ToString();
-            string lNombreSp = pNombreSP;
             MySqlCommand command = new MySqlCommand();
             command.CommandTimeout = 100;
             MySqlConnection lObjConexion = new MySqlConnection();
@@ -39,7 +38,7 @@ namespace VELVIRIO
                 }
 
                 command.Connection = lObjConexion;
-                command.CommandText = lNombreSp;
+                command.CommandText = pNombreSP;
                 command.CommandType = CommandType.StoredProcedure;
                 // int.Parse throws FormatException or OverflowException on a non-numeric, empty or
                 // out-of-range number; the catch below then returns false.
@@ -89,14 +88,13 @@ namespace VELVIRIO
                 lObjConexion.ConnectionString = lConexion;								
 				lObjConexion.Open();
 
-                string lNombreSp = pNombreSP;
                 if (lObjConexion.State == ConnectionState.Closed)
                 {
 
                     return lResultado;
                 }
                 
-                command.CommandText = lNombreSp;
+                command.CommandText = pNombreSP;
                 command.CommandType = CommandType.StoredProcedure;
                 command.Connection = lObjConexion;
                 consulta = command.ExecuteReader();

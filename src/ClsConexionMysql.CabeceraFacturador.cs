@@ -65,7 +65,6 @@ namespace VELVIRIO
             // dr is never assigned a reader in this method. It is only checked and cleared in the
             // catch block.
             MySqlDataReader dr = null;
-            string sNombreSP = pNombreSP;
 
             MySqlConnection con = new MySqlConnection();
             try
@@ -608,7 +607,7 @@ namespace VELVIRIO
 
                 cmd.Connection = con;
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.CommandText = sNombreSP;
+                cmd.CommandText = pNombreSP;
                 // AddRange keeps the array order. The binding still goes by parameter name,
                 // because the command type is StoredProcedure.
                 cmd.Parameters.AddRange(parameters);

@@ -21,7 +21,6 @@ namespace VELVIRIO
 
             MySqlDataReader drObjeto = null;
 
-            string SP = pNombreSP;    // Nombre de Stored Procedure
 
             MySqlConnection cn = new MySqlConnection();
 
@@ -123,7 +122,7 @@ namespace VELVIRIO
 
                 Comando.Connection = cn;
                 Comando.CommandType = CommandType.StoredProcedure;
-                Comando.CommandText = SP;
+                Comando.CommandText = pNombreSP;
                 // The parameter names must match the stored procedure's declared parameter names,
                 // because the procedure is called by name with CommandType.StoredProcedure.
                 Comando.Parameters.AddRange(Parametros);
@@ -195,7 +194,6 @@ namespace VELVIRIO
                 cn.ConnectionString = ConnectionString;
                 cn.Open();
 
-                string SP = pNombreSP;    // Nombre de Stored Procedure
 
                 if (cn.State == ConnectionState.Closed)
                 {
@@ -210,7 +208,7 @@ namespace VELVIRIO
                 Comando.Parameters.Add(Parametros);
                 Comando.Connection = cn;
                 Comando.CommandType = CommandType.StoredProcedure;
-                Comando.CommandText = SP;
+                Comando.CommandText = pNombreSP;
 
                 drObjeto = Comando.ExecuteReader();
                 // Load reads the whole result set before the connection is closed, because a data
@@ -266,7 +264,6 @@ namespace VELVIRIO
 
             MySqlDataReader drObjeto = null;
 
-            string SP = pNombreSP;    // Nombre de Stored Procedure
 
             MySqlConnection cn = new MySqlConnection();
 
@@ -311,7 +308,7 @@ namespace VELVIRIO
 
                 Comando.Connection = cn;
                 Comando.CommandType = CommandType.StoredProcedure;
-                Comando.CommandText = SP;
+                Comando.CommandText = pNombreSP;
                 Comando.Parameters.AddRange(Parametros);
 
                 Comando.ExecuteNonQuery();

@@ -18,7 +18,6 @@ namespace VELVIRIO {
             MySqlCommand mySqlCommand = new MySqlCommand();
             mySqlCommand.CommandTimeout = 100;
             MySqlDataReader mySqlDataReader = null;
-            string empty2 = pNombreSP;
             MySqlConnection mySqlConnection = new MySqlConnection();
             try {
                 mySqlConnection.ConnectionString = empty1;
@@ -97,7 +96,7 @@ namespace VELVIRIO {
                 parameters[19].Value = pIMPORTE_TOTAL_ITEM;
                 mySqlCommand.Connection = mySqlConnection;
                 mySqlCommand.CommandType = CommandType.StoredProcedure;
-                mySqlCommand.CommandText = empty2;
+                mySqlCommand.CommandText = pNombreSP;
                 mySqlCommand.Parameters.AddRange(parameters);
                 mySqlCommand.ExecuteNonQuery();
                 mySqlConnection.Close();
@@ -201,10 +200,9 @@ namespace VELVIRIO {
             try {
                 mySqlConnection.ConnectionString = empty;
                 mySqlConnection.Open();
-                string commandText = pNombreSP;
                 if (mySqlConnection.State == ConnectionState.Closed)
                     return oDT;
-                mySqlCommand.CommandText = commandText;
+                mySqlCommand.CommandText = pNombreSP;
                 mySqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter mySqlParameter1 = new MySqlParameter("pCODCLIENTE", MySqlDbType.Int32);
                 mySqlParameter1.Direction = ParameterDirection.Input;
@@ -297,10 +295,9 @@ namespace VELVIRIO {
             try {
                 mySqlConnection.ConnectionString = empty;
                 mySqlConnection.Open();
-                string commandText = pNombreSP;
                 if (mySqlConnection.State == ConnectionState.Closed)
                     return oDT;
-                mySqlCommand.CommandText = commandText;
+                mySqlCommand.CommandText = pNombreSP;
                 mySqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter mySqlParameter1 = new MySqlParameter("pFechaEmision", MySqlDbType.DateTime);
                 mySqlParameter1.Direction = ParameterDirection.Input;
@@ -352,12 +349,11 @@ namespace VELVIRIO {
             try {
                 mySqlConnection.ConnectionString = empty;
                 mySqlConnection.Open();
-                string commandText = pNombreSP;
                 // This returns false while oDT already holds the new empty table, so callers
                 // should check the flag before reading rows.
                 if (mySqlConnection.State == ConnectionState.Closed)
                     return flag;
-                mySqlCommand.CommandText = commandText;
+                mySqlCommand.CommandText = pNombreSP;
                 mySqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter mySqlParameter = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar);
                 mySqlParameter.Direction = ParameterDirection.Input;

@@ -124,9 +124,6 @@ namespace VELVIRIO
             // Mdr is never assigned a reader in this method. It exists only for the cleanup in the
             // catch block.
             MySqlDataReader Mdr = null;
-            // The procedure name comes from the caller. Whatever procedure it names must accept
-            // every parameter name built below.
-            string _sp = pNombreSP;
             MySqlConnection Mcnn = new MySqlConnection();
             try
             {
@@ -551,7 +548,9 @@ namespace VELVIRIO
                 // dispose it, even when the failure happens during Open.
                 Mcmd.Connection = Mcnn;
                 Mcmd.CommandType = CommandType.StoredProcedure; // Para llamar a un Procedimiento almacenado
-                Mcmd.CommandText = _sp; // Nombre del SP
+                // The procedure name comes from the caller. Whatever procedure it names must accept
+                // every parameter name built above.
+                Mcmd.CommandText = pNombreSP; // Nombre del SP
                 // AddRange takes the whole array at once. Every slot from 0 to 93 must be filled
                 // before this point.
                 Mcmd.Parameters.AddRange(MprmPara); //Completa la llamada de los parámetros

@@ -23,7 +23,6 @@ namespace VELVIRIO
             MySqlCommand oComand = new MySqlCommand();
             oComand.CommandTimeout = 100;
             MySqlDataReader Reader = null;
-            string MySp = pNombreSP;
 
             MySqlConnection cnn = new MySqlConnection();
             try
@@ -223,7 +222,7 @@ namespace VELVIRIO
 
                 oComand.Connection = cnn;
                 oComand.CommandType = CommandType.StoredProcedure;
-                oComand.CommandText = MySp;
+                oComand.CommandText = pNombreSP;
 
                 // Parameters are bound by name, so each name must match the procedure's
                 // declaration; array order only needs to match if the provider falls back to
@@ -274,7 +273,6 @@ namespace VELVIRIO
             MySqlCommand oComand = new MySqlCommand();
             oComand.CommandTimeout = 100;
             MySqlDataReader Reader = null;
-            string MySp = pNombreSP;
 
             MySqlConnection cnn = new MySqlConnection();
             try
@@ -366,7 +364,7 @@ namespace VELVIRIO
 
                 oComand.Connection = cnn;
                 oComand.CommandType = CommandType.StoredProcedure;
-                oComand.CommandText = MySp;
+                oComand.CommandText = pNombreSP;
 
                 oComand.Parameters.AddRange(pr);
                 oComand.ExecuteNonQuery();
@@ -411,10 +409,9 @@ namespace VELVIRIO
             {
                 cnn.ConnectionString = strSQLConnectionString;
                 cnn.Open();
-                string strStoredProcedure = pNombreSP;
                 if (cnn.State == System.Data.ConnectionState.Closed) return BlnResult;
 
-                oComand.CommandText = strStoredProcedure;
+                oComand.CommandText = pNombreSP;
                 oComand.CommandType = CommandType.StoredProcedure;
                 // AddWithValue infers the MySQL type from the .NET string; a null value is sent as
                 // NULL.

@@ -256,14 +256,12 @@ namespace VELVIRIO
             {
                 conn.ConnectionString = sConexion;
                 conn.Open();
-                string sNombreSP = pNombreSP;
                 if (conn.State == System.Data.ConnectionState.Closed)
                 {
                     return bIsoOK;
                 }
-                cmd.CommandText = sNombreSP;
+                cmd.CommandText = pNombreSP;
                 cmd.CommandType = CommandType.StoredProcedure;
-                MySqlParameter[] cParams = new MySqlParameter[2];
                 MySqlParameter Param1 = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar);
                 Param1.Direction = ParameterDirection.Input;
                 Param1.Value = codCli;
@@ -313,12 +311,11 @@ namespace VELVIRIO
             {
                 conn.ConnectionString = sConexion;
                 conn.Open();
-                string sNombreSP = NombreSP;
                 if (conn.State == System.Data.ConnectionState.Closed)
                 {
                     return bIsoOK;
                 }
-                cmd.CommandText = sNombreSP;
+                cmd.CommandText = NombreSP;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("pCOD_CLIENTE_EMIS", codCli);
                 cmd.Connection = conn;
@@ -361,12 +358,11 @@ namespace VELVIRIO
             {
                 conn.ConnectionString = sConexion;
                 conn.Open();
-                string sNombreSP = NombreSP;
                 if (conn.State == System.Data.ConnectionState.Closed)
                 {
                     return 0;
                 }
-                cmd.CommandText = sNombreSP;
+                cmd.CommandText = NombreSP;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("pCOD_CLIENTE_EMIS", codCli);
                 cmd.Parameters.AddWithValue("pFEC_EMIS", FechaEmision);

@@ -214,18 +214,16 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 // If the connection is closed, false is returned with oDT already reset to an
                 // empty table.
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return bResultadoSP;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // parámetros para el procedimiento almacenado
-                MySqlParameter[] spParams = new MySqlParameter[2];
 
                 MySqlParameter param = new MySqlParameter("pcliente", MySqlDbType.VarChar);
                 param.Direction = System.Data.ParameterDirection.Input;
@@ -284,16 +282,14 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return bResultadoSP;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // parámetros para el procedimiento almacenado
-                MySqlParameter[] spParams = new MySqlParameter[2];
 
                 // The id arrives as a string but is declared Int32. The provider converts the
                 // value when it executes, so a non-numeric value fails there and surfaces as an
@@ -361,16 +357,14 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return bResultadoSP;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // parámetros para el procedimiento almacenado
-                MySqlParameter[] spParams = new MySqlParameter[2];
 
                 MySqlParameter param = new MySqlParameter("pnumcpe", MySqlDbType.Int32);
 
@@ -429,12 +423,11 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return bResultadoSP;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // define la conexión utilizada por el comandoSQL
@@ -489,16 +482,14 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return iResultado_Sp;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // parámetros para el procedimiento almacenado
-                MySqlParameter[] spParams = new MySqlParameter[2];
 
                 // Values are given in the constructor, so the types are inferred: two strings and
                 // an int. Their names must match the procedure's parameters.
@@ -572,16 +563,14 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return iResultado_Sp;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // parámetros para el procedimiento almacenado
-                MySqlParameter[] spParams = new MySqlParameter[13];
 
                 MySqlParameter param1 = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
                 MySqlParameter param2 = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar);
@@ -696,12 +685,11 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return bResultadoSP;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 MySqlParameter param = new MySqlParameter("pNumcpeIntermedia", MySqlDbType.Int32);
@@ -771,7 +759,6 @@ namespace VELVIRIO
             MySqlCommand oComandSql = new MySqlCommand();
             oComandSql.CommandTimeout = 100;
             MySqlDataReader oSqlDataReader = null;
-            string spName = pNombreSP;
             MySqlConnection oConnection = new MySqlConnection();
             oDT = new DataTable();
             try
@@ -847,7 +834,7 @@ namespace VELVIRIO
                 oComandSql.Connection = oConnection;
                 // define el procedimiento almacenado a ejecutar
                 oComandSql.CommandType = System.Data.CommandType.StoredProcedure;
-                oComandSql.CommandText = spName;
+                oComandSql.CommandText = pNombreSP;
                 // parámetros para el procedimiento almacenado
                 oComandSql.Parameters.AddRange(spParams);
                 // ejecuta el procedimiento almacenado
@@ -896,16 +883,14 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return oDT;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 // parámetros para el procedimiento almacenado
-                MySqlParameter[] spParams = new MySqlParameter[2];
 
                 MySqlParameter param = new MySqlParameter("pUSUARIO", MySqlDbType.VarChar, 100);
                 param.Direction = System.Data.ParameterDirection.Input;
@@ -1662,12 +1647,11 @@ namespace VELVIRIO
                 oConnection.ConnectionString = sConexion;
                 oConnection.Open();
 
-                string spName = pNombreSP;
                 if (oConnection.State == System.Data.ConnectionState.Closed)
                     return bResultadoSP;
 
                 // define el procedimiento almacenado a ejecutar
-                oCommandSql.CommandText = spName;
+                oCommandSql.CommandText = pNombreSP;
                 oCommandSql.CommandType = System.Data.CommandType.StoredProcedure;
 
                 MySqlParameter param = new MySqlParameter("pNUM_CPE_INTERMEDIA", MySqlDbType.Int32);

@@ -33,13 +33,12 @@ namespace VELVIRIO
             {
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
-                string cmdText = pNombreSP;
                 // Open either succeeds or throws, so this check only guards a closed state
                 // reported after a successful Open; in that case the method returns false with the
                 // connection left as is.
                 if (connection.State == ConnectionState.Closed)
                     return flag;
-                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 mysqlCommand.Connection = connection;
                 mySqlDataReader = mysqlCommand.ExecuteReader();
@@ -95,7 +94,6 @@ namespace VELVIRIO
             // 200 elsewhere.
             mysqlCommand.CommandTimeout = 500;
             MySqlDataReader mySqlDataReader = null;
-            string str = pNombreSP;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
             try
@@ -192,7 +190,7 @@ namespace VELVIRIO
 
                 mysqlCommand.Connection = connection;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
-                mysqlCommand.CommandText = str;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.Parameters.AddRange(array);
                 mysqlCommand.ExecuteNonQuery();
                 connection.Close();
@@ -245,7 +243,6 @@ namespace VELVIRIO
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 100;
             MySqlDataReader mySqlDataReader = null;
-            string str = pNombreSP;
             MySqlConnection connection = new MySqlConnection();
             oDT = new DataTable();
             try
@@ -294,7 +291,7 @@ namespace VELVIRIO
                 array[11].Value = int.Parse(codCli);
                 mysqlCommand.Connection = connection;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
-                mysqlCommand.CommandText = str;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.Parameters.AddRange(array);
                 mysqlCommand.ExecuteNonQuery();
                 connection.Close();
@@ -336,10 +333,9 @@ namespace VELVIRIO
             {
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
-                string cmdText = pNombreSP;
                 if (connection.State == ConnectionState.Closed)
                     return flag;
-                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pcodCliente", MySqlDbType.Int16, 11);
                 sqlParameter.Direction = ParameterDirection.Input;
@@ -387,10 +383,9 @@ namespace VELVIRIO
             {
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
-                string cmdText = pNombreSP;
                 if (connection.State == ConnectionState.Closed)
                     return flag;
-                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter1 = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 MySqlParameter sqlParameter2 = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar, 2);
@@ -441,10 +436,9 @@ namespace VELVIRIO
             {
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
-                string cmdText = pNombreSP;
                 if (connection.State == ConnectionState.Closed)
                     return flag;
-                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 sqlParameter.Direction = ParameterDirection.Input;
@@ -490,10 +484,9 @@ namespace VELVIRIO
             {
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
-                string cmdText = pNombreSP;
                 if (connection.State == ConnectionState.Closed)
                     return flag;
-                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
                 sqlParameter.Direction = ParameterDirection.Input;
@@ -539,8 +532,7 @@ namespace VELVIRIO
             {
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
-                string cmdText = pNombreSP;
-                mysqlCommand.CommandText = cmdText;
+                mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.VarChar);
                 sqlParameter.Direction = ParameterDirection.Input;

@@ -55,7 +55,6 @@ namespace VELVIRIO
         {
 
             bool result = false;
-            DataTable dt, dt2 = new DataTable();
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
             ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             // The procedure name is passed as the last argument, so the helper runs whatever name
@@ -117,7 +116,6 @@ namespace VELVIRIO
         {
 
             bool result = false;
-            DataTable dt, dt2 = new DataTable();
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
             ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             // This is the procedure for items from the intermediate flow. The billing-portal items
@@ -183,7 +181,6 @@ namespace VELVIRIO
         {
 
             bool result = false;
-            DataTable dt, dt2 = new DataTable();
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
             ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             // Changing this name without changing the matching helper method would send this
@@ -248,7 +245,6 @@ namespace VELVIRIO
         {
 
             bool result = false;
-            DataTable dt, dt2 = new DataTable();
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
             ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             string nomSP = "SP_INSERTAR_DET_CABECERA_PORTAL_FACTURADOR";
