@@ -343,8 +343,6 @@ namespace VELVIRIO
         public bool ObtenerPendienteEnvioCorreo_DA(ref DataTable oData, string cod_cli_emis)
         {
             bool bRpta = false;
-            ClsConexionMysql Cn = new ClsConexionMysql();
-            ClsQuerys qy = new ClsQuerys();
             bRpta = new Cls_EnvioCorreo_DA().ObtenerPendienteEnvioCorreo_DA(ref oData, cod_cli_emis);
             return bRpta;
         }
@@ -426,7 +424,6 @@ namespace VELVIRIO
         {
             bool bRpta = false;
             ClsConexionMysql Cn = new ClsConexionMysql();
-            ClsQuerys qy = new ClsQuerys();
             try
             {
 
@@ -448,7 +445,6 @@ namespace VELVIRIO
         {
             bool bRpta = false;
             ClsConexionMysql Cn = new ClsConexionMysql();
-            ClsQuerys qy = new ClsQuerys();
             try
             {
 
@@ -471,7 +467,6 @@ namespace VELVIRIO
         {
             bool bRpta = false;
             ClsConexionMysql Cn = new ClsConexionMysql();
-            ClsQuerys qy = new ClsQuerys();
             string nomSP = "SP_ACTUALIZAR_FLAG_RESPUESTA_SUNAT";
 
             try
@@ -564,7 +559,6 @@ namespace VELVIRIO
         {
             bool bRpta = false;
             ClsConexionMysql Cn = new ClsConexionMysql();
-            ClsQuerys qy = new ClsQuerys();
             try
             {
 

@@ -337,14 +337,11 @@ namespace VELVIRIO
                 String sql = "UPDATE tbl_cpe_cabecera_guia_remision SET TICKET_ID_RECEP_SUNAT = @TICKET_ID_RECEP_SUNAT, FECHA_RECP_SUNAT = @FECHA_RECP_SUNAT, FEC_GENE_DOC_SUNAT = @FEC_GENE_DOC_SUNAT, COD_RPTA_ENVIO_SUNAT = @COD_RPTA_ENVIO_SUNAT, COD_ESTADO_SUNAT = @COD_ESTADO_SUNAT, COD_ESTADO_DOC = @COD_ESTADO_DOC, TXT_RESP = @TXT_RESP WHERE NUM_CPE = @NUM_CPE ";
 
                 object objTICKET_ID_RECEP_SUNAT = new object();
-                object objTXT_XML_RESPUESTA_SUNAT = new object();
-                object objTXT_XML_ENVIO_SUNAT = new object();
                 object objFECHA_RECP_SUNAT = new object();
                 object objFEC_GENE_DOC_SUNAT = new object();
                 object objCOD_RPTA_ENVIO_SUNAT = new object();
                 object objCOD_ESTADO_SUNAT = new object();
                 object objCOD_ESTADO_DOC = new object();
-                object objTXT_PDF_CPE = new object();
                 object objTXT_RESP = new object();
                 object objNUM_CPE = new object();
 

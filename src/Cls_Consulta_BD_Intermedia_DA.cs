@@ -74,7 +74,6 @@ namespace VELVIRIO
 
             //Seguimos usando estos querys de CLASS_QUERYS, NO toda la DATA esta en BD INTERMEDIA
             ClsQuerys objcls = new ClsQuerys();
-            ClsQuerys_BD_Intermedia objClsQuerys_BD_Intermedia = new ClsQuerys_BD_Intermedia();
             ClsConexionMysql objcon = new ClsConexionMysql();
                       
             ClsConexionMysql_BD_Intermedia objClsConexionMysql_BD_Intermedia = new ClsConexionMysql_BD_Intermedia();
@@ -199,9 +198,6 @@ namespace VELVIRIO
         public bool Actualizar_EstadoCpes_EnvioSunat_DA(string cod_estado_doc,string codCli, int numcpe_inter)
         {
             bool estado = false;
-            ClsQuerys objcls = new ClsQuerys();
-            ClsQuerys_BD_Intermedia objClsQuerys_BD_Intermedia = new ClsQuerys_BD_Intermedia();
-            ClsConexionMysql objcon = new ClsConexionMysql();
             DataTable estadoV = new DataTable();
             ClsConexionMysql_BD_Intermedia objClsConexionMysql_BD_Intermedia = new ClsConexionMysql_BD_Intermedia();
             try
@@ -319,9 +315,6 @@ namespace VELVIRIO
 
             bool estado = false;
 
-            //Seguimos usando estos querys de CLASS_QUERYS, NO toda la DATA esta en BD INTERMEDIA
-            ClsQuerys objcls = new ClsQuerys();
-            ClsQuerys_BD_Intermedia objClsQuerys_BD_Intermedia = new ClsQuerys_BD_Intermedia();
             ClsConexionMysql_BD_Intermedia objClsConexionMysql = new ClsConexionMysql_BD_Intermedia();
             
             DataTable estadoV= new DataTable();

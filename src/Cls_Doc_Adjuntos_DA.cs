@@ -12,12 +12,10 @@ namespace VELVIRIO
         {
             string query = "SP_CONSULTA_DOC_ADJUNTOS";
             ClsConexionMysql objCon = new ClsConexionMysql();
-            ClsQuerys objqr = new ClsQuerys();
             bool estado = false;
             try
             {
                 DataTable otbl = new DataTable();
-                FAC_CABECERA dMaestra = new FAC_CABECERA();
 
                 estado = objCon.Consulta_Doc_Adjuntos(ref otbl, NUM_CPE, COD_TIP_CPE, query);
 

@@ -22,7 +22,6 @@ namespace VELVIRIO
         /// </summary>
         public bool ObjClsConsulta_BD_Intermedia_DA(ref DataTable otbl, string codCli)
         {
-            ClsQuerys_BD_Intermedia oQuery = new ClsQuerys_BD_Intermedia();
             ClsConexionMysql_BD_Intermedia ocnn = new ClsConexionMysql_BD_Intermedia();
             bool resultado = false;
 
@@ -47,7 +46,6 @@ namespace VELVIRIO
         /// </summary>
         public bool ObjClsConsultaDet_BD_Intermedia_DA(ref DataTable otbl, string pnumcpe,string codCli)
         {
-            ClsQuerys_BD_Intermedia oQuery = new ClsQuerys_BD_Intermedia();
             ClsConexionMysql_BD_Intermedia ocnn = new ClsConexionMysql_BD_Intermedia();
             string p_nomSP = "SP_CARGAR_DETALLE_INTER_UBL_2_1";
             bool resultado = false;
@@ -71,7 +69,6 @@ namespace VELVIRIO
         /// </summary>
         public bool ObjClsConsultaCred_Cuota_Intermedia_DA(ref DataTable otbl, string pnumcpe)
         {
-            ClsQuerys_BD_Intermedia oQuery = new ClsQuerys_BD_Intermedia();
             ClsConexionMysql_BD_Intermedia ocnn = new ClsConexionMysql_BD_Intermedia();
             string p_nomSP = "SP_CARGAR_CREDITO_CUOTA_INTER_UBL_2_1";
             bool resultado = false;
@@ -96,7 +93,6 @@ namespace VELVIRIO
         /// </summary>
         public bool ObjClsConsultaAnticipo_Intermedia_DA(ref DataTable otbl, string pnumcpe)
         {
-            ClsQuerys_BD_Intermedia oQuery = new ClsQuerys_BD_Intermedia();
             ClsConexionMysql_BD_Intermedia ocnn = new ClsConexionMysql_BD_Intermedia();
             string p_nomSP = "SP_CARGAR_ANTICIPO_INTER_UBL_2_1";
             bool resultado = false;
@@ -121,7 +117,6 @@ namespace VELVIRIO
         /// </summary>
         public bool ObjClsConsultaRetenciones_Intermedia_DA(ref DataTable otbl, string pnumcpe)
         {
-            ClsQuerys_BD_Intermedia oQuery = new ClsQuerys_BD_Intermedia();
             ClsConexionMysql_BD_Intermedia ocnn = new ClsConexionMysql_BD_Intermedia();
             string p_nomSP = "SP_CARGAR_RETENCIONES_INTER_UBL_2_1";
             bool resultado = false;

@@ -208,8 +208,7 @@ namespace VELVIRIO
             {
                 ClsConexionMysql ocnn = new ClsConexionMysql();
                 ClsQuerys oClsquerys = new ClsQuerys();
-                string q = oClsquerys.objQuery_ConsultaTicket_Baja(cliente);
-                otbl = ocnn.EjecutarConsulta(q);
+                otbl = ocnn.EjecutarConsulta(oClsquerys.objQuery_ConsultaTicket_Baja(cliente));
                 resultado = true;
             }
             catch (Exception ex)

@@ -13,7 +13,6 @@ namespace VELVIRIO
             // check the result before reading it.
             dMaestro = new DataTable();
             ClsConexionMysql con = new ClsConexionMysql();
-            ClsQuerys obtdatos = new ClsQuerys();
             try
             {
                 dMaestro = con.EjecutarConsulta("select * from tbl_errores_sunat");

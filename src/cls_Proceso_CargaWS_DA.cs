@@ -56,7 +56,6 @@ namespace VELVIRIO
 
             bool result = false;
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
-            ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             // The procedure name is passed as the last argument, so the helper runs whatever name
             // is given here.
             string nomSP = "SP_INSERTAR_CABECERA_PORTAL";
@@ -117,7 +116,6 @@ namespace VELVIRIO
 
             bool result = false;
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
-            ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             // This is the procedure for items from the intermediate flow. The billing-portal items
             // in ObjInsertar_DetCabecera_Facturador_Portal_DA use a different one.
             string nomSP = "SP_INSERTAR_DET_CABECERA_PORTAL";
@@ -182,7 +180,6 @@ namespace VELVIRIO
 
             bool result = false;
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
-            ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             // Changing this name without changing the matching helper method would send this
             // longer argument list to a procedure with a different parameter set.
             string nomSP = "SP_INSERTAR_CABECERA_PORTAL_FACTURADOR";
@@ -246,7 +243,6 @@ namespace VELVIRIO
 
             bool result = false;
             ClsConexionMysql ObjConexion = new ClsConexionMysql();
-            ClsQuerys_Mysql objQuerys = new ClsQuerys_Mysql();
             string nomSP = "SP_INSERTAR_DET_CABECERA_PORTAL_FACTURADOR";
             try
             {
