@@ -13,19 +13,19 @@ namespace VELVIRIO {
         /// any other exception goes to the caller.
         /// </summary>
         public bool EjecutarConsulta_SP_INSERTARDETCABECERA(int pNUM_LIN_ITEM, string pCOD_UNID_ITEM, decimal pCANT_UNID_ITEM, decimal pVAL_VTA_ITEM, string pCOD_TIP_AFECT_IGV_ITEM, decimal pPRC_VTA_UNIT_ITEM, decimal pMNT_DSCTO_ITEM, decimal pMNT_IGV_ITEM, string pTXT_DESCR_ITEM, string pCOD_ITEM, decimal pVAL_UNIT_ITEM, string pCOD_TIP_SIST_ISC, decimal pMNT_ISC_ITEM, int pNUM_CPE, int pFK_CPE_INTERMEDIA, string pCOD_CLIENTE_EMIS, string pPORCENTAJE_ISC, string pDATO_EXTRA_1, string pDATO_EXTRA_2, decimal pIMPORTE_TOTAL_ITEM, string pNombreSP) {
-            bool flag = false;
-            string empty1 = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            bool resultado = false;
+            string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
             mySqlCommand.CommandTimeout = 100;
             MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             try {
-                mySqlConnection.ConnectionString = empty1;
+                mySqlConnection.ConnectionString = sConexion;
                 mySqlConnection.Open();
                 // Open throws when it cannot connect, so this branch returns false only if Open
                 // succeeded but the state still reads closed.
                 if (mySqlConnection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
                 // The stored procedure binds these by name, so each name must match a procedure
                 // parameter. The array length must equal the number of parameters filled below, or
                 // AddRange meets a null entry.
@@ -104,7 +104,7 @@ namespace VELVIRIO {
                 mySqlCommand.Dispose();
                 mySqlConnection = null;
                 mySqlCommand = null;
-                flag = true;
+                resultado = true;
             } catch (MySqlException ex) {
                 mySqlConnection.Close();
                 mySqlConnection.Dispose();
@@ -115,9 +115,9 @@ namespace VELVIRIO {
                 mySqlConnection = null;
                 mySqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -144,12 +144,12 @@ namespace VELVIRIO {
           string sComando,
           object[] paramName,
           object[] paramValue) {
-            bool flag = false;
-            string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            bool resultado = false;
+            string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
             MySqlConnection mySqlConnection = new MySqlConnection();
             try {
-                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.ConnectionString = sConexion;
                 mySqlConnection.Open();
                 // Unlike the other methods, a closed state here throws, and the catch below turns
                 // that into false.
@@ -168,14 +168,14 @@ namespace VELVIRIO {
                 mySqlCommand.Dispose();
                 mySqlConnection = null;
                 mySqlCommand = null;
-                flag = true;
+                resultado = true;
             } catch (Exception) {
                 mySqlConnection.Close();
                 mySqlConnection.Dispose();
                 mySqlCommand.Dispose();
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace VELVIRIO {
           string vusuario,
           string ppasword,
           string pNombreSP) {
-            string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
             mySqlCommand.CommandTimeout = 100;
             MySqlDataReader mySqlDataReader = null;
@@ -198,7 +198,7 @@ namespace VELVIRIO {
             // path hand back this fresh table.
             oDT = new DataTable();
             try {
-                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.ConnectionString = sConexion;
                 mySqlConnection.Open();
                 if (mySqlConnection.State == ConnectionState.Closed)
                     return oDT;
@@ -244,13 +244,13 @@ namespace VELVIRIO {
         /// whatever that table already holds.
         /// </summary>
         public DataTable EjecutarSPSinParametros(ref DataTable oDT, string pNombreSP) {
-            string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
             mySqlCommand.CommandTimeout = 100;
             MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             try {
-                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.ConnectionString = sConexion;
                 mySqlConnection.Open();
                 // On this early return, oDT comes back exactly as the caller passed it.
                 if (mySqlConnection.State == ConnectionState.Closed)
@@ -286,14 +286,14 @@ namespace VELVIRIO {
           string fechaemision,
           string codcliente,
           string pNombreSP) {
-            string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
             mySqlCommand.CommandTimeout = 100;
             MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             oDT = new DataTable();
             try {
-                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.ConnectionString = sConexion;
                 mySqlConnection.Open();
                 if (mySqlConnection.State == ConnectionState.Closed)
                     return oDT;
@@ -339,20 +339,20 @@ namespace VELVIRIO {
           string pCOD_CLIENTE_EMIS,
           ref DataTable oDT,
           string pNombreSP) {
-            bool flag = false;
-            string empty = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            bool resultado = false;
+            string sConexion = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mySqlCommand = new MySqlCommand();
             mySqlCommand.CommandTimeout = 100;
             MySqlDataReader mySqlDataReader = null;
             MySqlConnection mySqlConnection = new MySqlConnection();
             oDT = new DataTable();
             try {
-                mySqlConnection.ConnectionString = empty;
+                mySqlConnection.ConnectionString = sConexion;
                 mySqlConnection.Open();
                 // This returns false while oDT already holds the new empty table, so callers
                 // should check the flag before reading rows.
                 if (mySqlConnection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
                 mySqlCommand.CommandText = pNombreSP;
                 mySqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter mySqlParameter = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.VarChar);
@@ -368,7 +368,7 @@ namespace VELVIRIO {
                 mySqlConnection = null;
                 mySqlCommand = null;
                 // The flag is set only after Load and cleanup, so true means every row was read.
-                flag = true;
+                resultado = true;
             } catch (MySqlException ex) {
                 mySqlConnection.Close();
                 mySqlConnection.Dispose();
@@ -377,9 +377,9 @@ namespace VELVIRIO {
                 mySqlConnection = null;
                 mySqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
     }
 }

@@ -184,7 +184,7 @@ namespace VELVIRIO
         public static void Debug(string text)
         {
             filename = Path.Combine(@"C:\Servicios_PRISATRO\Log\", "Servicio_WS_BD_INTERMEDIA.log");
-            if (Convert.ToBoolean(true))
+            if (true)
             {
                 var fecha = DateTime.Today.ToString("yyyyMMdd") + "-" + DateTime.Now.ToString("HH:mm:ss fff");
                 using (StreamWriter writer = File.AppendText(filename))

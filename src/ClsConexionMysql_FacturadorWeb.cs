@@ -22,7 +22,7 @@ namespace VELVIRIO
         /// </summary>
         public bool EjecutarConsultaSP_EMISOR(ref DataTable oDT, string pNombreSP)
         {
-            bool flag = false;
+            bool resultado = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 100;
@@ -37,7 +37,7 @@ namespace VELVIRIO
                 // reported after a successful Open; in that case the method returns false with the
                 // connection left as is.
                 if (connection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
                 mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 mysqlCommand.Connection = connection;
@@ -50,7 +50,7 @@ namespace VELVIRIO
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (MySqlException ex)
             {
@@ -61,9 +61,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace VELVIRIO
             , string numcpe_inter
             , string pNombreSP)
         {
-            bool flag = false;
+            bool resultado = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             // Longer timeout than the other calls in this class: 500 seconds here against 100 or
@@ -101,53 +101,53 @@ namespace VELVIRIO
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
                 if (connection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
 
-                MySqlParameter[] array = new MySqlParameter[14];
+                MySqlParameter[] parametros = new MySqlParameter[14];
 
                 // The date parameters receive the caller's strings unchanged; conversion to
                 // DateTime is left to the provider and server, so the string format must be one
                 // they accept.
-                array[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
-                array[0].Direction = ParameterDirection.Input;
-                array[0].Value = fecha_envio_sunat;
+                parametros[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
+                parametros[0].Direction = ParameterDirection.Input;
+                parametros[0].Value = fecha_envio_sunat;
 
-                array[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
-                array[1].Direction = ParameterDirection.Input;
-                array[1].Value = ticket_recep;
+                parametros[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
+                parametros[1].Direction = ParameterDirection.Input;
+                parametros[1].Value = ticket_recep;
 
-                array[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
-                array[2].Direction = ParameterDirection.Input;
-                array[2].Value = fecha_recp;
+                parametros[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
+                parametros[2].Direction = ParameterDirection.Input;
+                parametros[2].Value = fecha_recp;
 
-                array[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
-                array[3].Direction = ParameterDirection.Input;
-                array[3].Value = fecha_gene_doc_sunat;
+                parametros[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
+                parametros[3].Direction = ParameterDirection.Input;
+                parametros[3].Value = fecha_gene_doc_sunat;
 
-                array[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
-                array[4].Direction = ParameterDirection.Input;
-                array[4].Value = cod_resp_envio;
+                parametros[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
+                parametros[4].Direction = ParameterDirection.Input;
+                parametros[4].Value = cod_resp_envio;
 
-                array[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
-                array[5].Direction = ParameterDirection.Input;
-                array[5].Value = cod_est_sunat;
-                array[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
-                array[6].Direction = ParameterDirection.Input;
-                array[6].Value = cod_est_doc;
-                array[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
-                array[7].Direction = ParameterDirection.Input;
-                array[7].Value = flag_num_intentos;
-                array[8] = new MySqlParameter("pFLAG_CORREO", MySqlDbType.VarChar, 1);
-                array[8].Direction = ParameterDirection.Input;
-                array[8].Value = flag_correo;
-                array[9] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
-                array[9].Direction = ParameterDirection.Input;
-                array[9].Value = fecha_recp_doc2;
+                parametros[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
+                parametros[5].Direction = ParameterDirection.Input;
+                parametros[5].Value = cod_est_sunat;
+                parametros[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
+                parametros[6].Direction = ParameterDirection.Input;
+                parametros[6].Value = cod_est_doc;
+                parametros[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
+                parametros[7].Direction = ParameterDirection.Input;
+                parametros[7].Value = flag_num_intentos;
+                parametros[8] = new MySqlParameter("pFLAG_CORREO", MySqlDbType.VarChar, 1);
+                parametros[8].Direction = ParameterDirection.Input;
+                parametros[8].Value = flag_correo;
+                parametros[9] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
+                parametros[9].Direction = ParameterDirection.Input;
+                parametros[9].Value = fecha_recp_doc2;
                 // Declared size 2 for the response text; the size passed here is the limit the
                 // provider may apply to the value.
-                array[10] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
-                array[10].Direction = ParameterDirection.Input;
-                array[10].Value = txt_resp;
+                parametros[10] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
+                parametros[10].Direction = ParameterDirection.Input;
+                parametros[10].Value = txt_resp;
                 // Unlike the Retencion variant, a non-numeric document number, client code or
                 // document type does not fail the call: each falls back to 0 or an empty string.
                 // Because the parameter is created before int.Parse, the fallback assignment
@@ -156,49 +156,49 @@ namespace VELVIRIO
                 {
                     // Parsed as int but declared Int16; values above 32767 depend on the provider
                     // and server to accept them.
-                    array[11] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
-                    array[11].Direction = ParameterDirection.Input;
-                    array[11].Value = int.Parse(numcpe_inter);
+                    parametros[11] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
+                    parametros[11].Direction = ParameterDirection.Input;
+                    parametros[11].Value = int.Parse(numcpe_inter);
                 }
                 catch (Exception ex)
                 {
-                    array[11].Value = 0;
+                    parametros[11].Value = 0;
                 }
                 try
                 {
-                    array[12] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
-                    array[12].Direction = ParameterDirection.Input;
-                    array[12].Value = int.Parse(codCli);
+                    parametros[12] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
+                    parametros[12].Direction = ParameterDirection.Input;
+                    parametros[12].Value = int.Parse(codCli);
                 }
                 catch (Exception ex)
                 {
-                    array[12].Value = 0;
+                    parametros[12].Value = 0;
                 }
                 try
                 {
                     // The document type is parsed as an int and sent in a VarChar parameter, so
                     // leading zeros are dropped: "01" is sent as 1. If parsing fails the value is
                     // an empty string.
-                    array[13] = new MySqlParameter("pCOD_TIP_CPE", MySqlDbType.VarChar);
-                    array[13].Direction = ParameterDirection.Input;
-                    array[13].Value = int.Parse(tipoCpe);
+                    parametros[13] = new MySqlParameter("pCOD_TIP_CPE", MySqlDbType.VarChar);
+                    parametros[13].Direction = ParameterDirection.Input;
+                    parametros[13].Value = int.Parse(tipoCpe);
                 }
                 catch (Exception ex)
                 {
-                    array[13].Value = "";
+                    parametros[13].Value = "";
                 }
 
                 mysqlCommand.Connection = connection;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 mysqlCommand.CommandText = pNombreSP;
-                mysqlCommand.Parameters.AddRange(array);
+                mysqlCommand.Parameters.AddRange(parametros);
                 mysqlCommand.ExecuteNonQuery();
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (MySqlException ex)
             {
@@ -212,9 +212,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace VELVIRIO
            , string numcpe_inter
            , string pNombreSP)
         {
-            bool flag = false;
+            bool resultado = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 100;
@@ -250,56 +250,56 @@ namespace VELVIRIO
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
                 if (connection.State == ConnectionState.Closed)
-                    return flag;
-                MySqlParameter[] array = new MySqlParameter[12];
+                    return resultado;
+                MySqlParameter[] parametros = new MySqlParameter[12];
 
-                array[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
-                array[0].Direction = ParameterDirection.Input;
-                array[0].Value = fecha_envio_sunat;
-                array[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
-                array[1].Direction = ParameterDirection.Input;
-                array[1].Value = ticket_recep;
-                array[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
-                array[2].Direction = ParameterDirection.Input;
-                array[2].Value = fecha_recp;
-                array[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
-                array[3].Direction = ParameterDirection.Input;
-                array[3].Value = fecha_gene_doc_sunat;
-                array[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
-                array[4].Direction = ParameterDirection.Input;
-                array[4].Value = cod_resp_envio;
-                array[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
-                array[5].Direction = ParameterDirection.Input;
-                array[5].Value = cod_est_sunat;
-                array[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
-                array[6].Direction = ParameterDirection.Input;
-                array[6].Value = cod_est_doc;
-                array[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
-                array[7].Direction = ParameterDirection.Input;
-                array[7].Value = flag_num_intentos;
-                array[8] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
-                array[8].Direction = ParameterDirection.Input;
-                array[8].Value = fecha_recp_doc2;
-                array[9] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
-                array[9].Direction = ParameterDirection.Input;
-                array[9].Value = txt_resp;
-                array[10] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
-                array[10].Direction = ParameterDirection.Input;
-                array[10].Value = int.Parse(numcpe_inter);
-                array[11] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
-                array[11].Direction = ParameterDirection.Input;
-                array[11].Value = int.Parse(codCli);
+                parametros[0] = new MySqlParameter("pFECHA_ENVIO_SUNAT", MySqlDbType.DateTime);
+                parametros[0].Direction = ParameterDirection.Input;
+                parametros[0].Value = fecha_envio_sunat;
+                parametros[1] = new MySqlParameter("pTICKET_SUNAT", MySqlDbType.VarChar, 50);
+                parametros[1].Direction = ParameterDirection.Input;
+                parametros[1].Value = ticket_recep;
+                parametros[2] = new MySqlParameter("pFECHA_RECP_SUNAT", MySqlDbType.DateTime);
+                parametros[2].Direction = ParameterDirection.Input;
+                parametros[2].Value = fecha_recp;
+                parametros[3] = new MySqlParameter("pFEC_GENE_DOC_SUNAT", MySqlDbType.DateTime);
+                parametros[3].Direction = ParameterDirection.Input;
+                parametros[3].Value = fecha_gene_doc_sunat;
+                parametros[4] = new MySqlParameter("pCOD_RPTA_ENVIO_SUNAT", MySqlDbType.VarChar, 10);
+                parametros[4].Direction = ParameterDirection.Input;
+                parametros[4].Value = cod_resp_envio;
+                parametros[5] = new MySqlParameter("pCOD_ESTADO_SUNAT", MySqlDbType.VarChar, 3);
+                parametros[5].Direction = ParameterDirection.Input;
+                parametros[5].Value = cod_est_sunat;
+                parametros[6] = new MySqlParameter("pCOD_ESTADO_DOC", MySqlDbType.VarChar, 2);
+                parametros[6].Direction = ParameterDirection.Input;
+                parametros[6].Value = cod_est_doc;
+                parametros[7] = new MySqlParameter("pFLAG_NUM_INT", MySqlDbType.VarChar, 2);
+                parametros[7].Direction = ParameterDirection.Input;
+                parametros[7].Value = flag_num_intentos;
+                parametros[8] = new MySqlParameter("pFEC_RECP_DOC2", MySqlDbType.DateTime);
+                parametros[8].Direction = ParameterDirection.Input;
+                parametros[8].Value = fecha_recp_doc2;
+                parametros[9] = new MySqlParameter("pTXT_RESP", MySqlDbType.VarChar, 2);
+                parametros[9].Direction = ParameterDirection.Input;
+                parametros[9].Value = txt_resp;
+                parametros[10] = new MySqlParameter("pNUM_CPE_FACTURADOR", MySqlDbType.Int16, 11);
+                parametros[10].Direction = ParameterDirection.Input;
+                parametros[10].Value = int.Parse(numcpe_inter);
+                parametros[11] = new MySqlParameter("pCOD_CLIENTE_EMIS", MySqlDbType.Int16, 11);
+                parametros[11].Direction = ParameterDirection.Input;
+                parametros[11].Value = int.Parse(codCli);
                 mysqlCommand.Connection = connection;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 mysqlCommand.CommandText = pNombreSP;
-                mysqlCommand.Parameters.AddRange(array);
+                mysqlCommand.Parameters.AddRange(parametros);
                 mysqlCommand.ExecuteNonQuery();
                 connection.Close();
                 connection.Dispose();
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (Exception ex)
             {
@@ -310,9 +310,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace VELVIRIO
         /// </summary>
         public bool EjecutarConsulta_SP_CARGAR_CABECERA(string pcodCli, ref DataTable oDT, string pNombreSP)
         {
-            bool flag = false;
+            bool resultado = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 100;
@@ -334,7 +334,7 @@ namespace VELVIRIO
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
                 if (connection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
                 mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pcodCliente", MySqlDbType.Int16, 11);
@@ -349,7 +349,7 @@ namespace VELVIRIO
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (Exception ex)
             {
@@ -360,9 +360,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace VELVIRIO
         /// </summary>
         public bool EjecutarConsulta_SP_CARGAR_DET_CABECERA(string pNUM_CPE, string pCOD_CLIENTE_EMIS, ref DataTable oDT, string pNombreSP)
         {
-            bool flag = false;
+            bool resultado = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 200;
@@ -384,7 +384,7 @@ namespace VELVIRIO
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
                 if (connection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
                 mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter1 = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
@@ -403,7 +403,7 @@ namespace VELVIRIO
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (Exception ex)
             {
@@ -414,9 +414,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -425,7 +425,7 @@ namespace VELVIRIO
         /// </summary>
         public bool EjecutarConsulta_SP_CargarDatosGen(string pNUM_CPE, ref DataTable oDT, string pNombreSP)
         {
-            bool flag = false;
+            bool resultado = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 200;
@@ -437,7 +437,7 @@ namespace VELVIRIO
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
                 if (connection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
                 mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
@@ -452,7 +452,7 @@ namespace VELVIRIO
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (Exception ex)
             {
@@ -463,9 +463,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -474,7 +474,7 @@ namespace VELVIRIO
         /// </summary>
         public bool EjecutarComando_Actualizar_Flag_Carga_Facturador(int pNumCpe, string pNombreSP)
         {
-            bool flag = false;
+            bool resultado = false;
             string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysqlFacturador"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             mysqlCommand.CommandTimeout = 200;
@@ -485,7 +485,7 @@ namespace VELVIRIO
                 connection.ConnectionString = ConexionMysqlFacturador;
                 connection.Open();
                 if (connection.State == ConnectionState.Closed)
-                    return flag;
+                    return resultado;
                 mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
                 MySqlParameter sqlParameter = new MySqlParameter("pNUM_CPE", MySqlDbType.Int32, 11);
@@ -499,7 +499,7 @@ namespace VELVIRIO
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (MySqlException ex)
             {
@@ -511,9 +511,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
 
         /// <summary>
@@ -523,14 +523,14 @@ namespace VELVIRIO
         /// </summary>
         public bool EjecutarComando_Actualizar_Flag_Carga_Facturador_GuiaRemision(int pNumCpe, string pNombreSP)
         {
-            bool flag = false;
-            string ConexionMysqlFacturador = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
+            bool resultado = false;
+            string ConexionMysql = ConfigurationManager.AppSettings["ConexionMysql"].ToString();
             MySqlCommand mysqlCommand = new MySqlCommand();
             MySqlDataReader mySqlDataReader = null;
             MySqlConnection connection = new MySqlConnection();
             try
             {
-                connection.ConnectionString = ConexionMysqlFacturador;
+                connection.ConnectionString = ConexionMysql;
                 connection.Open();
                 mysqlCommand.CommandText = pNombreSP;
                 mysqlCommand.CommandType = CommandType.StoredProcedure;
@@ -545,7 +545,7 @@ namespace VELVIRIO
                 mysqlCommand.Dispose();
                 connection = null;
                 mysqlCommand = null;
-                flag = true;
+                resultado = true;
             }
             catch (MySqlException ex)
             {
@@ -557,9 +557,9 @@ namespace VELVIRIO
                 connection = null;
                 mysqlCommand = null;
                 mySqlDataReader = null;
-                flag = false;
+                resultado = false;
             }
-            return flag;
+            return resultado;
         }
     }
 }

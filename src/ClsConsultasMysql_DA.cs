@@ -23,10 +23,10 @@ namespace VELVIRIO
             bool bRpta = false;
             oData = new DataTable();
             ClsConexionMysql ObjConex = new ClsConexionMysql();
-            ClsQuerys_Mysql Qyy = new ClsQuerys_Mysql();
+            ClsQuerys_Mysql qy = new ClsQuerys_Mysql();
             try
             {
-                oData = ObjConex.EjecutarConsulta(Qyy.ObjQueryConsultaMYSql(pNUM_CPE_INTERMEDIA,
+                oData = ObjConex.EjecutarConsulta(qy.ObjQueryConsultaMYSql(pNUM_CPE_INTERMEDIA,
          pCOD_TIP_CPE, pCOD_MND, pCOD_ESTADO_DOC, pCOD_ESTADO_SUNAT,
          pCOD_ERROR_SUNAT, pCOD_CLIENTE_EMIS, pTXT_SERIE, pTXT_CORRELATIVO,
          pCOD_TIP_ESCENARIO, pTXT_PLACA, pNUM_IDEN_RECP, pCOD_TIP_NIF_RECP,
@@ -48,7 +48,7 @@ namespace VELVIRIO
                 }
                 else
                 {
-                    int ESTADO_UPDATE = ObjConex.EjecutaComando(Qyy.Actualizar_EstadosCpes(pNUM_CPE_INTERMEDIA, pCOD_CLIENTE_EMIS));
+                    int ESTADO_UPDATE = ObjConex.EjecutaComando(qy.Actualizar_EstadosCpes(pNUM_CPE_INTERMEDIA, pCOD_CLIENTE_EMIS));
                     if (ESTADO_UPDATE == 0)
                         bRpta = false;
                     else

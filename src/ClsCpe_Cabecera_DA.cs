@@ -803,7 +803,7 @@ namespace VELVIRIO
         #region Actualizar número de correlativo de baja en la cabecera
         public Boolean UpdateCorrelativo_SunatBaja_DA(ref FAC_CABECERA ocabecera, String TipoCpe, string codCli, string numCpe)
         {
-            Boolean aux = false;
+            Boolean resultado = false;
 
             string sql = string.Empty;
 
@@ -819,14 +819,14 @@ namespace VELVIRIO
                 // number binds as NULL and the WHERE clause then matches no row.
                 object[] valores = { ocabecera.TXT_CORRELATIVO_BAJA ?? "", TipoCpe ?? "", codCli ?? "", numCpe };
 
-                if (con.EjecutaComandoConParametros(sql, parametros, valores)) { aux = true; }
+                if (con.EjecutaComandoConParametros(sql, parametros, valores)) { resultado = true; }
             }
             catch (Exception Ex)
             {
-                aux = false;
+                resultado = false;
             }
 
-            return aux;
+            return resultado;
         }
         #endregion
 
