@@ -637,12 +637,12 @@ namespace VELVIRIO
                 wblnResult = true;
 
             }
-            catch (Exception mysqlex)
+            catch (Exception ex)
             {
                 // Any failure is handled: opening the connection, parsing or logging a value,
                 // running the procedure or the timeout. The handler releases the resources and
                 // reports false, and pNumcpeOut keeps its earlier value.
-                Debug(mysqlex.ToString());
+                Debug(ex.ToString());
                 con.Close();
                 con.Dispose();
                 cmd.Dispose();
@@ -656,7 +656,7 @@ namespace VELVIRIO
                 cmd = null;
                 dr = null;
                 wblnResult = false;
-                Debug(mysqlex.ToString());
+                Debug(ex.ToString());
             }
 
             // The same exit serves both the success path and the handled database failure. Callers

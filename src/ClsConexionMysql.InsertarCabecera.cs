@@ -10,8 +10,8 @@ namespace VELVIRIO
         /// <summary>
         /// Inserts one document header by calling the stored procedure named in pNombreSP and
         /// returns true only when that call completes. The database's document number comes back in
-        /// pNumcpeOut. Any exception other than MySqlException is not caught here and reaches the
-        /// caller, including the parse, date and null-logging failures noted below.
+        /// pNumcpeOut. Any exception, including the parse, date and null-logging failures noted
+        /// below, is caught and returns false.
         /// </summary>
         public bool EjecutarConsulta_SP_INSERTARCABECERA(
             string pNUM_CPE_INTERMEDIA
@@ -540,7 +540,7 @@ namespace VELVIRIO
                 MprmPara[92].Value = pESTAD_ITEM;
                 Debug(MprmPara[92].Value.ToString());
                 // This is the only output parameter and it gets no Value. The procedure fills it,
-                // and line 511 reads it back by this exact name.
+                // and it is read back below by this exact name.
                 MprmPara[93] = new MySqlParameter("pNumcpe", MySqlDbType.Int32, 11);
                 MprmPara[93].Direction = ParameterDirection.Output;
 
@@ -601,8 +601,8 @@ namespace VELVIRIO
                 Debug(ex.ToString());
             }
 
-            // This is the single exit for both outcomes other than the closed-connection return at
-            // line 124. False means that no document number was produced.
+            // This is the single exit for both outcomes other than the closed-connection return
+            // above. False means that no document number was produced.
             return result;
         }
     }
